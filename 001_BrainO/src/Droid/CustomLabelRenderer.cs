@@ -1,0 +1,93 @@
+using Xamarin.Forms.Platform.Android;
+using Xamarin.Forms;
+using Android.Widget;
+using Android.Views;
+using BrainO.Droid;
+using Brain_O.DroidAndHUB;
+using Android.Graphics.Drawables;
+
+[assembly: ExportRenderer(typeof(CustomLabel), typeof(CustomLabelRenderer))]
+namespace BrainO.Droid
+{
+    /// <summary>
+    /// Renders CustomLabel as a TextView taken from the CustomControl layout, drawn with a rounded,
+    /// bordered background built from the element's colours.
+    /// </summary>
+    public class CustomLabelRenderer : LabelRenderer
+    {
+        #region CustomProperties
+        TextView TextView;
+        Android.Widget.RelativeLayout RelativeLayout;
+        #endregion
+
+        public CustomLabelRenderer() : base()
+        {
+          
+        }
+
+        protected override void OnElementChanged(
+          ElementChangedEventArgs<Label> e)
+        {
+            base.OnElementChanged(e);
+
+            // The first pass inflates and adopts the TextView; later passes only rebuild the
+            // background on the existing control.
+            if (Control == null)
+            {
+                string Inflater = Android.Content.Context.LayoutInflaterService;
+
+                LayoutInflater LayoutInflater = (LayoutInflater)Context.GetSystemService(Inflater);
+
+                RelativeLayout = (Android.Widget.RelativeLayout)LayoutInflater.Inflate(
+                    Resource.Layout.CustomControl, null, false);
+
+                TextView = RelativeLayout.FindViewById<TextView>(
+                    Resource.Id.textView);
+
+                TextView.SetBackgroundResource(Resource.Drawable.texbox);
+                // SetBackgroundColor runs after the texbox resource is set, so the cast on the
+                // next line relies on Background being a GradientDrawable at that point.
+                TextView.SetBackgroundColor((((CustomLabel)Element).BackGroundColor).ToAndroid());
+                ((GradientDrawable)TextView.Background).SetColor((((CustomLabel)Element).BorderColor).ToAndroid());
+
+                SetNativeControl(TextView);
+            }
+            else
+            {
+                Control.SetBackgroundResource(Resource.Drawable.texbox);
+                // A new GradientDrawable is built on each pass so the 8px corner radius and stroke
+                // width always match the element's current values.
+                GradientDrawable DrawableLayout = new GradientDrawable();
+                DrawableLayout.SetColor(((CustomLabel)Element).BackGroundColor.ToAndroid());
+                DrawableLayout.SetCornerRadius(8);
+
+                DrawableLayout.SetStroke(((CustomLabel)Element).BorderWidth, ((CustomLabel)Element).BorderColor.ToAndroid());
+                Control.SetBackgroundDrawable(DrawableLayout);
+            }
+        }
+
+        protected override void OnElementPropertyChanged(
+          object sender,
+          System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+
+            if (this.Element == null || this.Control == null)
+            {
+                return;
+            }
+            // Only a BorderColor change rebuilds the background; the rebuild still reads
+            // BackGroundColor and BorderWidth, so their current values show up then.
+            if (e.PropertyName == CustomLabel.BorderColorProperty.PropertyName)
+            {
+                Control.SetBackgroundResource(Resource.Drawable.texbox);
+                GradientDrawable DrawableLayout = new GradientDrawable();			    
+			    DrawableLayout.SetColor(((CustomLabel)Element).BackGroundColor.ToAndroid());			     
+			    DrawableLayout.SetCornerRadius(8);
+
+			    DrawableLayout.SetStroke(((CustomLabel)Element).BorderWidth, ((CustomLabel)Element).BorderColor.ToAndroid());
+                Control.SetBackgroundDrawable(DrawableLayout);
+            }
+        }
+    }
+}

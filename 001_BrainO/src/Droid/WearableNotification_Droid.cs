@@ -1,0 +1,20 @@
+using System.Threading.Tasks;
+using Android.Gms.Wearable;
+using BrainO.Droid;
+
+namespace BrainO.Droid
+{
+    public class WearableNotification_Droid : IWearableNotification
+    {
+        /// <summary>
+        /// Triggers MainActivity.SendData on a newly constructed MainActivity, then returns a task.
+        /// </summary>
+        public Task<int> ShowData()
+        {
+            var taskCompleteSource = new TaskCompletionSource<int>();
+            MainActivity mainActivity = new MainActivity();
+            mainActivity.SendData();
+            return taskCompleteSource.Task;
+        }
+    }
+}

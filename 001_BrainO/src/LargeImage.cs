@@ -1,0 +1,28 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using BrainO;
+
+namespace BrainO
+{
+    public class LargeImage : Image
+    {
+        public static readonly BindableProperty ImageSourceProperty =
+        BindableProperty.Create("ImageSource", typeof(string), typeof(LargeImage), null, BindingMode.OneWay, null,
+         (bindable, oldValue, newValue) =>
+         {
+             // On Android nothing is assigned here; elsewhere the string becomes Source through
+             // ImageSource's implicit string conversion.
+             if (Xamarin.Forms.Device.OS != TargetPlatform.Android)
+             {
+                 var slider = (LargeImage)bindable;
+                 ((Image)bindable).Source = (ImageSource)slider.ImageSource;
+             }
+         });
+
+        public string ImageSource
+        {
+            get { return GetValue(ImageSourceProperty) as string; }
+            set { SetValue(ImageSourceProperty, value); }
+        }
+    }
+}
