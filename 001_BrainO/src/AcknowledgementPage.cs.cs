@@ -1,7 +1,6 @@
  using System;
  using System.Resources;
  using ImageCircle.Forms.Plugin.Abstractions;
- using Toasts.Forms.Plugin.Abstractions;
  using Xamarin.Forms;
  using Xamarin.Forms.Xaml;
  using Brain_O.Localization;

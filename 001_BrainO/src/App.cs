@@ -17,7 +17,6 @@ using BrainO.Helpers;
 
 using Brain_O.Localization;
 using Brain_O.Localization.Dependency;
-using Toasts.Forms.Plugin.Abstractions;
 
 using SongStatus = BrainO.Constants.Strings.SongStatus;
 

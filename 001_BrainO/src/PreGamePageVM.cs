@@ -372,41 +372,41 @@ namespace BrainO
         }
 
         /// <summary>
-        /// The sound, the sign-in and the leaderboard are all inside the SoundButtons check. LogIn
-        /// is attempted before showing a board and falls back to a toast when it fails.
+        /// Only the sound is inside the SoundButtons check. LogIn is attempted before showing a
+        /// board and falls back to a toast when it fails.
         /// </summary>
         public async void RecordsButtonAction()
         {
             if (App.SoundButtons)
             {
                 DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame").Wait();
+            }
 
-                if (CrossGameCenterManager.Current.IsGameCenterAvailable)
+            if (CrossGameCenterManager.Current.IsGameCenterAvailable)
+            {
+                if (await CrossGameCenterManager.Current.LogIn())
                 {
-                    if (await CrossGameCenterManager.Current.LogIn())
+                    // Each GameType maps to its own leaderboard id. A type without a case
+                    // shows nothing.
+                    switch (Game)
                     {
-                        // Each GameType maps to its own leaderboard id. A type without a case
-                        // shows nothing.
-                        switch (Game)
-                        {
-                            case GameType.Math:
-                                await CrossGameCenterManager.Current.ShowLeaderboard(GameStrings.MathLeaderboardId);
-                                break;
-                            case GameType.Colors:
-                                await CrossGameCenterManager.Current.ShowLeaderboard(GameStrings.ColorsLeaderboardId);
-                                break;
-                            case GameType.Memory:
-                                await CrossGameCenterManager.Current.ShowLeaderboard(GameStrings.MemoryLeaderboardId);
-                                break;
-                            case GameType.Letter:
-                                await CrossGameCenterManager.Current.ShowLeaderboard(GameStrings.LetterLeaderboardId);
-                                break;
-                        }
+                        case GameType.Math:
+                            await CrossGameCenterManager.Current.ShowLeaderboard(GameStrings.MathLeaderboardId);
+                            break;
+                        case GameType.Colors:
+                            await CrossGameCenterManager.Current.ShowLeaderboard(GameStrings.ColorsLeaderboardId);
+                            break;
+                        case GameType.Memory:
+                            await CrossGameCenterManager.Current.ShowLeaderboard(GameStrings.MemoryLeaderboardId);
+                            break;
+                        case GameType.Letter:
+                            await CrossGameCenterManager.Current.ShowLeaderboard(GameStrings.LetterLeaderboardId);
+                            break;
                     }
-                    else
-                    {
-                        await AlertManager.ShowToastCustom("Necesita conectarse al game center");
-                    }
+                }
+                else
+                {
+                    await AlertManager.ShowToastCustom("Necesita conectarse al game center");
                 }
             }
         }

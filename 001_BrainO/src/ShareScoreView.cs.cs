@@ -1,4 +1,3 @@
-using Android.Graphics.Drawables;
 using Xamarin.Forms;
 
 namespace BrainO

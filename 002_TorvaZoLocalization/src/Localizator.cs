@@ -2,9 +2,9 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Resources;
-using TorvaZo.Localization.Dependency;
+using Brain_O.Localization.Dependency;
 
-namespace TorvaZo.Localization
+namespace Brain_O.Localization
 {
     public class Localizator
     {

@@ -758,19 +758,18 @@ namespace BrainO.Pages
         /// </summary>
         public virtual void OnAppendImagetoCollection(object sender, LargeImageValidationEventArgs args)
         {
-            if (args.type == LargeImageViewState.Approve)
+            if (args.type == LargeImageValidationType.Approval)
                 ViewModel.stackValidation.Add(approve);
             else
                 ViewModel.stackValidation.Add(incorrect);
         }
 
         /// <summary>
-        /// RemoveRange gets null, so whatever the collection type does with a null argument decides
-        /// what is cleared.
+        /// Empties the marker row.
         /// </summary>
         public virtual void OnRemoveImageFromCollection(object sender, EventArgs args)
         {
-            ViewModel.stackValidation.RemoveRange(null);
+            ViewModel.stackValidation.Clear();
         }
 
         /// <summary>
@@ -791,7 +790,7 @@ namespace BrainO.Pages
         /// </summary>
         public virtual void OnChangeImageFromCollection(object sender, LargeImageValidationEventArgs args)
         {
-            if (args.type == LargeImageViewState.Approve)
+            if (args.type == LargeImageValidationType.Approval)
                 ViewModel.stackValidation[args.position] = approve;
             else
                 ViewModel.stackValidation[args.position] = incorrect;

@@ -1,6 +1,5 @@
 using BrainO.Constants;
 using BrainO.Pages;
-using BrainO.Pages.GamePages;
 using Xamarin.Forms;
 
 namespace BrainO.Pages

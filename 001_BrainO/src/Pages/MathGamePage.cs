@@ -1,8 +1,6 @@
-using Android.App;
 using BrainO.Extentions;
 using BrainO.Helpers;
 using BrainO.Pages.MathGameLongPress;
-using Brain_O.DroidAndHUB;
 using Brain_O.Localization;
 using Plugin.Settings;
 using System;

@@ -5,9 +5,6 @@ using BrainO.Helpers;
 using BrainO.Core;
 using Xamarin.Forms;
 using BrainO.Views;
-using Microsoft.Azure.Mobile;
-using Microsoft.Azure.Mobile.Analytics;
-using Microsoft.Azure.Mobile.Crashes;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -16,11 +13,6 @@ using Plugin.Connectivity;
 using Xamarinos;
 using BrainO.Constants;
 using Xamarinos.GameCenter.Forms;
-using Xamarin.Facebook;
-using Xamarin.Facebook.Login;
-using Xamarin.Facebook.Share.Model;
-using Xamarin.Facebook.Share;
-using Xamarin.Facebook.Share.Widget;
 using DependencyService = Xamarin.Forms.DependencyService;
 
 namespace BrainO.Pages
@@ -782,7 +774,7 @@ namespace BrainO.Pages
                 {
                     score_TAG = Localizator.Localize("PointsInMemoryGame");
                 }
-                if (item.GameName == "Letters")
+                if (item.GameName == "Letter")
                 {
                     score_TAG = Localizator.Localize("PointsInSoupGame");
                 }

@@ -1,4 +1,4 @@
-namespace TorvaZo.Localization.Dependency
+namespace Brain_O.Localization.Dependency
 {
     /// <summary>
     /// Interface for platform specific locale support

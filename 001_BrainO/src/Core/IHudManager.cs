@@ -1,0 +1,12 @@
+namespace BrainO.Core
+{
+    /// <summary>
+    /// The phone's loading overlay.
+    /// </summary>
+    public interface IHudManager
+    {
+        void ShowLoadingHud(string text);
+
+        void HideHud();
+    }
+}

@@ -1,0 +1,8 @@
+namespace BrainO.Core.Interfaces
+{
+    public interface IGame
+    {
+        string GameId { get; }
+        string GameName { get; }
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace BrainO
+{
+    public class LetterPage : ContentPage
+    {
+    }
+}

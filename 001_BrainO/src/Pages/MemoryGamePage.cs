@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace BrainO.Pages
+{
+    public class MemoryGamePage : ContentPage
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BrainO.Host
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+        }
+    }
+}
