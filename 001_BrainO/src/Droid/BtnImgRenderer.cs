@@ -5,7 +5,7 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Support.V4.Content;
-using Brain_O.DroidAndHUB;
+using BrainO;
 using BrainO.Droid;
 using BrainO.Droid.Extentions;
 using Xamarin.Forms;

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 using Android.Widget;
 using Android.Views;
 using BrainO.Droid;
-using Brain_O.DroidAndHUB;
+using BrainO;
 using Android.Graphics.Drawables;
 
 [assembly: ExportRenderer(typeof(CustomLabel), typeof(CustomLabelRenderer))]

@@ -1,7 +1,7 @@
 using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
-using Brain_O.DroidAndHUB;
+using BrainO;
 using BrainO.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -1,14 +1,14 @@
 using Android.Content;
 using BrainO.Droid;
-using Brain_O.DroidAndHUB;
+using BrainO;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
-[assembly: ExportRenderer(typeof(MyListView), typeof(FlyOutListViewRenderer))]
+[assembly: ExportRenderer(typeof(FlyOutListView), typeof(FlyOutListViewRenderer))]
 namespace BrainO.Droid
 {
     /// <summary>
-    /// List view renderer for MyListView.
+    /// List view renderer for FlyOutListView, the side menu's list.
     /// </summary>
     public class FlyOutListViewRenderer : ListViewRenderer
     {

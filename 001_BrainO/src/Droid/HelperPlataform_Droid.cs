@@ -1,6 +1,9 @@
 using System.Threading.Tasks;
+using BrainO.Droid;
+using Xamarin.Forms;
 using Xamarinos.GameCenter.Forms;
 
+[assembly: Dependency(typeof(HelperPlataform_Droid))]
 namespace BrainO.Droid
 {
     public class HelperPlataform_Droid : IHelperPlataform

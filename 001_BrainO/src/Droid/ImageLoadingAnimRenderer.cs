@@ -1,5 +1,5 @@
 using Android.Graphics.Drawables;
-using Brain_O.DroidAndHUB;
+using BrainO;
 using BrainO.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

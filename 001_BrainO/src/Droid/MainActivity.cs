@@ -15,7 +15,6 @@ using Android.Content;
 using Xamarinos.AdMob.Forms.Android;
 using Xamarinos.AdMob.Forms;
 using BrainO.Constants;
-using BrainO.Droid.ServiceInterfaces;
 using Android.Graphics;
 using Android.Provider;
 using System.IO;

@@ -1,8 +1,10 @@
 using System;
 using Android.Content;
 using Brain_O.Localization.Dependency;
+using BrainO.Droid.Dependency;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(Local_Android))]
 namespace BrainO.Droid.Dependency
 {
     public class Local_Android : ILocale

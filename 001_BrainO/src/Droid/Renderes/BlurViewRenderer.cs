@@ -4,6 +4,7 @@ using Android.Renderscripts;
 using Android.Runtime;
 using Android.Util;
 using Android.Widget;
+using BrainO;
 using BrainO.Droid.Renderes;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
