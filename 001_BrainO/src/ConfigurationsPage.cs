@@ -689,8 +689,9 @@ public class ConfigurationsPage : ContentPage
 	protected async override void OnAppearing()
 	{
 		base.OnAppearing();
-		// Paired with the unsubscribe in OnDisappearing, so the handler is attached once per
-		// appearance.
+		// Removed first, since the click handler may have attached it again already, so the
+		// handler is attached once.
+		btnAcknowledgement.Clicked -= BtnAcknowledgement_Clicked;
 		btnAcknowledgement.Clicked += BtnAcknowledgement_Clicked;
 
 		// Each time the page appears, the menu music is brought back in line with the saved mute
