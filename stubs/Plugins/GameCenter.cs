@@ -40,15 +40,19 @@ namespace Xamarinos.GameCenter.Forms
     /// </summary>
     public static class CrossGameCenterManager
     {
-        private static readonly IGameCenterManager current = new LocalGameCenterManager();
+        private static IGameCenterManager current = new LocalGameCenterManager();
 
         public static IGameCenterManager Current
         {
             get { return current; }
         }
 
+        /// <summary>
+        /// Called once as the app starts: the service begins signed out, as in a new process.
+        /// </summary>
         public static void Init()
         {
+            current = new LocalGameCenterManager();
         }
     }
 
