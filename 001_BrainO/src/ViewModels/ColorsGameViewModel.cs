@@ -304,12 +304,13 @@ namespace BrainO.ViewModels
         /// </summary>
         public async void InitializeGame()
         {
-			// The tutorial flag is set before awaiting, so the tutorial shows at most once per
-			// flag value even if this is re-entered.
+			// The tutorial flag is set before awaiting: closing the tutorial makes the page appear
+			// again, and that appearing re-enters here and starts the game.
 			if (!App.ColorsGameTutorialShowedUp)
 			{
                 App.ColorsGameTutorialShowedUp = true;
 				await ShowTutorial();
+				return;
 			}
 			StartGame();
 		}
