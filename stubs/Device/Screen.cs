@@ -23,6 +23,7 @@ namespace BrainO.Device
         private readonly List<object> dialogs = new List<object>();
         private readonly List<object> targets = new List<object>();
         private readonly List<string> touchables = new List<string>();
+        private readonly HashSet<Cell> shownCells = new HashSet<Cell>();
         private Application app;
         private Page shown;
         private Page menuShown;
@@ -756,6 +757,12 @@ namespace BrainO.Device
 
         private string CellText(Cell cell)
         {
+            // A list's renderer sends Appearing once, when it first shows the cell.
+            if (cell != null && shownCells.Add(cell))
+            {
+                cell.SendAppearing();
+            }
+
             var texts = new List<string>();
             if (cell is TextCell textCell)
             {
