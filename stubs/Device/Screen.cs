@@ -653,7 +653,14 @@ namespace BrainO.Device
                     WalkList(list, lines);
                     return;
                 case Button button:
-                    Touch(lines, button, (button.Text ?? string.Empty).Trim() + (button.IsEnabled ? string.Empty : " (disabled)"));
+                    string caption = (button.Text ?? string.Empty).Trim();
+                    if (caption.Length == 0 && button is BtnImgRender picture && picture.Source is FileImageSource file)
+                    {
+                        // A picture-only button shows the name of its picture.
+                        caption = "(" + file.File + ")";
+                    }
+
+                    Touch(lines, button, caption + (button.IsEnabled ? string.Empty : " (disabled)"));
                     return;
                 case Label label:
                     string text = LabelText(label);

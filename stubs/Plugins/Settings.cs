@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Text;
+using System.Linq;
 using Plugin.Settings.Abstractions;
 
 namespace Plugin.Settings.Abstractions
@@ -48,211 +48,75 @@ namespace Plugin.Settings
     }
 
     /// <summary>
-    /// Settings kept in a text file, one <c>key&lt;TAB&gt;value</c> per line. The file is read on
-    /// every get and rewritten on every update, so nothing is cached in memory.
+    /// Settings kept in a text file, one <c>key=value</c> per line (both escaped as in a URI). The
+    /// file is read on every get and rewritten on every update, so nothing is cached in memory.
     /// </summary>
     internal sealed class FileSettings : ISettings
     {
-        private const string FileName = "settings.txt";
-
         private static readonly object fileLock = new object();
 
         public bool GetValueOrDefault(string key, bool defaultValue)
         {
-            string text;
             bool value;
-            if (TryGet(key, out text) && bool.TryParse(text, out value))
-            {
-                return value;
-            }
-
-            return defaultValue;
+            return bool.TryParse(GetValueOrDefault(key, (string)null), out value) ? value : defaultValue;
         }
 
         public int GetValueOrDefault(string key, int defaultValue)
         {
-            string text;
             int value;
-            if (TryGet(key, out text)
-                && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value))
-            {
-                return value;
-            }
-
-            return defaultValue;
+            return int.TryParse(GetValueOrDefault(key, (string)null), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
         }
 
         public string GetValueOrDefault(string key, string defaultValue)
         {
-            string text;
-            if (TryGet(key, out text))
+            string value;
+            lock (fileLock)
             {
-                return text;
+                return Load().TryGetValue(key, out value) ? value : defaultValue;
             }
-
-            return defaultValue;
         }
 
         public bool AddOrUpdateValue(string key, bool value)
         {
-            return Set(key, value ? "True" : "False");
+            return AddOrUpdateValue(key, value.ToString());
         }
 
         public bool AddOrUpdateValue(string key, int value)
         {
-            return Set(key, value.ToString(CultureInfo.InvariantCulture));
+            return AddOrUpdateValue(key, value.ToString(CultureInfo.InvariantCulture));
         }
 
         public bool AddOrUpdateValue(string key, string value)
         {
-            return Set(key, value);
-        }
-
-        private static string GetFilePath()
-        {
-            // Read on every call: the personal folder may change while the process runs. It is
-            // not verified, since it is created on the first write when missing.
-            string folder = Environment.GetFolderPath(
-                Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify);
-            return Path.Combine(folder, FileName);
-        }
-
-        private static bool TryGet(string key, out string value)
-        {
-            if (key == null)
-            {
-                throw new ArgumentNullException(nameof(key));
-            }
-
             lock (fileLock)
             {
-                return Load(GetFilePath()).TryGetValue(key, out value);
-            }
-        }
-
-        private static bool Set(string key, string value)
-        {
-            if (key == null)
-            {
-                throw new ArgumentNullException(nameof(key));
-            }
-
-            lock (fileLock)
-            {
-                string path = GetFilePath();
-                Dictionary<string, string> values = Load(path);
-                if (value == null)
-                {
-                    values.Remove(key);
-                }
-                else
-                {
-                    values[key] = value;
-                }
-
-                Save(path, values);
+                Dictionary<string, string> values = Load();
+                values[key] = value;
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+                File.WriteAllLines(FilePath, values.Select(pair => Uri.EscapeDataString(pair.Key) + "=" + Uri.EscapeDataString(pair.Value ?? string.Empty)));
                 return true;
             }
         }
 
-        private static Dictionary<string, string> Load(string path)
+        /// <summary>
+        /// settings.txt in the personal folder, which is read on every call (it is created on the
+        /// first write when missing).
+        /// </summary>
+        private static string FilePath
         {
-            var values = new Dictionary<string, string>(StringComparer.Ordinal);
-            if (!File.Exists(path))
-            {
-                return values;
-            }
-
-            foreach (string line in File.ReadAllLines(path, Encoding.UTF8))
-            {
-                int tab = line.IndexOf('\t');
-                if (tab < 0)
-                {
-                    continue;
-                }
-
-                values[Unescape(line.Substring(0, tab))] = Unescape(line.Substring(tab + 1));
-            }
-
-            return values;
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.DoNotVerify), "settings.txt"); }
         }
 
-        private static void Save(string path, Dictionary<string, string> values)
+        private static Dictionary<string, string> Load()
         {
-            string folder = Path.GetDirectoryName(path);
-            if (!string.IsNullOrEmpty(folder))
+            if (!File.Exists(FilePath))
             {
-                Directory.CreateDirectory(folder);
+                return new Dictionary<string, string>();
             }
 
-            var builder = new StringBuilder();
-            foreach (KeyValuePair<string, string> pair in values)
-            {
-                builder.Append(Escape(pair.Key)).Append('\t').Append(Escape(pair.Value)).Append('\n');
-            }
-
-            File.WriteAllText(path, builder.ToString(), new UTF8Encoding(false));
-        }
-
-        private static string Escape(string text)
-        {
-            var builder = new StringBuilder(text.Length);
-            foreach (char c in text)
-            {
-                switch (c)
-                {
-                    case '\\':
-                        builder.Append("\\\\");
-                        break;
-                    case '\t':
-                        builder.Append("\\t");
-                        break;
-                    case '\n':
-                        builder.Append("\\n");
-                        break;
-                    case '\r':
-                        builder.Append("\\r");
-                        break;
-                    default:
-                        builder.Append(c);
-                        break;
-                }
-            }
-
-            return builder.ToString();
-        }
-
-        private static string Unescape(string text)
-        {
-            var builder = new StringBuilder(text.Length);
-            for (int i = 0; i < text.Length; i++)
-            {
-                char c = text[i];
-                if (c != '\\' || i + 1 == text.Length)
-                {
-                    builder.Append(c);
-                    continue;
-                }
-
-                i++;
-                switch (text[i])
-                {
-                    case 't':
-                        builder.Append('\t');
-                        break;
-                    case 'n':
-                        builder.Append('\n');
-                        break;
-                    case 'r':
-                        builder.Append('\r');
-                        break;
-                    default:
-                        builder.Append(text[i]);
-                        break;
-                }
-            }
-
-            return builder.ToString();
+            return File.ReadAllLines(FilePath)
+                .Select(line => line.Split('='))
+                .ToDictionary(parts => Uri.UnescapeDataString(parts[0]), parts => Uri.UnescapeDataString(parts[1]));
         }
     }
 }
