@@ -96,11 +96,11 @@ namespace BrainO.Tests
         }
 
         /// <summary>
-        /// Taps a paint button: they follow the toolbar's Help and Close and show no text.
+        /// Taps a paint button: they show their pictures' names, red (paint_1) first.
         /// </summary>
         private void TapColor(int color)
         {
-            int red = Screen.Touchables.ToList().FindIndex(text => text.Replace("(disabled)", string.Empty).Trim().Length == 0);
+            int red = Screen.Touchables.ToList().FindIndex(text => text.StartsWith("(paint_1)"));
             Screen.Tap(red + 1 + color);
         }
 
