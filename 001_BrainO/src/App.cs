@@ -211,13 +211,18 @@ namespace BrainO
 		#region Notifications
 
 		/// <summary>
-		/// Clears every pending notification first, so at most one reminder is left scheduled.
+		/// Clears every pending notification first, so at most one reminder is left scheduled, and
+		/// only while reminders are on.
 		/// </summary>
 		public void LocalNotificationServiceRegistered()
 		{
 			if (LocalNotificationManager.IsServiceRegistered)
 			{
 				LocalNotificationManager.UnRegisterAllNotifications();
+			}
+			if (!Notifications)
+			{
+				return;
 			}
 
 			// Always tomorrow at 12:00 local time. Called at 09:00 on the 5th, it fires at noon on

@@ -172,6 +172,10 @@ namespace BrainO.Tests
             ScoreModel score = Assert.Single(StoredScores());
             Assert.Equal(GameType.Colors, score.Type);
             Assert.Equal(100, score.Score);
+
+            Screen.Answer(Localize("PlayAgain"));
+            ShowLevel(1);
+            Assert.Single(Sequence(page));
         }
 
         [Fact]
@@ -209,6 +213,20 @@ namespace BrainO.Tests
             WaitUntil(() => Markers(page).Length == 1);
             Assert.Equal(new[] { Neutral }, Markers(page));
             Assert.Contains("0Pts", Lines);
+        }
+
+        [Fact]
+        public void AGameInProgressGoesOnAfterTheHelpTutorial()
+        {
+            ColorsGamePage page = StartGame();
+            ShowLevel(1);
+
+            Screen.Tap("Help");
+            Screen.Tap(Localize("CloseTag"));
+            Phone.Loop.Advance(TimeSpan.FromMilliseconds(1250));
+            TapColor(Assert.Single(Sequence(page)));
+
+            WaitForLevel(2);
         }
 
         [Fact]

@@ -126,6 +126,41 @@ namespace BrainO.Tests
         }
 
         [Fact]
+        public void TappingTheRightPictureShowsThePointsOnTheLabelAndBar()
+        {
+            ImagesGamePage page = StartImages();
+
+            TapPicture(Right(page));
+
+            Assert.Equal("20 Pts.", Points());
+            Assert.Equal(0.2, Private<CustomProgressBar>(page, "PointsProgress").Progress, 6);
+        }
+
+        [Fact]
+        public void AFrameChosenWrongIsClearAgainWhenATapMovesToTheNextQuestion()
+        {
+            ImagesGamePage page = StartImages();
+            int wrong = Wrong(page);
+            Choose(wrong);
+            TapPicture(Right(page));
+            int toasts = Phone.Toasts.Shown.Count;
+
+            Choose(wrong);
+
+            Assert.Equal(toasts, Phone.Toasts.Shown.Count);
+        }
+
+        [Fact]
+        public void ANewQuestionStartsWithNothingConfirmed()
+        {
+            ImagesGamePage page = StartImages();
+
+            Choose(Right(page));
+
+            Assert.Equal(string.Empty, Private<string>(page, "chose"));
+        }
+
+        [Fact]
         public void ChoosingNothingOrAFrameJudgedWrongShowsAToast()
         {
             ImagesGamePage page = StartImages();

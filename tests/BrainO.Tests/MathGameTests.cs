@@ -136,6 +136,23 @@ namespace BrainO.Tests
         }
 
         [Fact]
+        public void ClosingTheAchievementPageAfterTheGameDoesNotRestartTheClockBehindTheScore()
+        {
+            var page = StartGame();
+            for (int answer = 0; answer < 10; answer++)
+            {
+                Choose(page, true);
+            }
+
+            Phone.Loop.Advance(TimeSpan.FromSeconds(81));
+            Screen.Tap(Localize("CloseTag"));
+            Phone.Loop.Advance(TimeSpan.FromSeconds(71));
+
+            Assert.Single(new LocalDBScoreManager().GetScores(Constants.Strings.UserId));
+            Assert.Contains("-- : --", Screen.Render());
+        }
+
+        [Fact]
         public void SleepPausesTheClockAndWakingResumesIt()
         {
             StartGame();

@@ -3,6 +3,7 @@ using System.Linq;
 using BrainO.Pages;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
+using Xamarin.Forms;
 using Xunit;
 
 namespace BrainO.Tests
@@ -69,6 +70,20 @@ namespace BrainO.Tests
             Assert.IsType<LoginPage>(Screen.VisiblePage);
             Relaunch();
             Assert.IsType<LoginPage>(Screen.VisiblePage);
+        }
+
+        [Fact]
+        public void AGuestAfterAFacebookPlayerSeesThePlaceholderPhotoInTheMenu()
+        {
+            Screen.Tap(Localize("Login_Facebook_Btn"));
+            Screen.Tap(Localize("Disconnect_ButtonMP"));
+            Screen.Answer(Localize("AlertAccept"));
+
+            Screen.Tap(Localize("SkipLogin"));
+            Screen.OpenMenu();
+
+            var menu = Assert.IsType<FlyOutMenuPage>(Screen.VisiblePage);
+            Assert.Equal("icon_loading", Assert.IsType<FileImageSource>(menu.profileImage.Source).File);
         }
 
         [Fact]

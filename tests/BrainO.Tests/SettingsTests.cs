@@ -61,7 +61,7 @@ namespace BrainO.Tests
             Assert.Empty(Phone.Notifications.Scheduled);
 
             Relaunch();
-            Assert.Single(Phone.Notifications.Scheduled);
+            Assert.Empty(Phone.Notifications.Scheduled);
             OpenSettings();
             Assert.Equal("switch off", Shown(Reminders));
             Screen.SetSwitch(Reminders, true);

@@ -620,8 +620,8 @@ namespace BrainO.Pages
 
             NavigationPage.SetHasBackButton(this, false);
 
-            // The game restarts every time the page appears, including when it comes back from
-            // another page.
+            // The first appearance starts the game; one in progress goes on when the page comes
+            // back from another page.
             ViewModel.InitializeGame();
         }
         protected override void OnDisappearing()

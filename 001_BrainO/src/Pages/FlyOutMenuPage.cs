@@ -50,7 +50,7 @@ namespace BrainO.Pages
             if (String.IsNullOrEmpty(user.ImageUrl))
             {
                 // Placeholder while there is no photo URL. UpdateUserInfo swaps in the photo once
-                // a URL appears but never puts the placeholder back.
+                // a URL appears and puts the placeholder back when it is gone.
                 profileImage.Source = ImageSource.FromFile("icon_loading");
                 profileImage.Aspect = Aspect.AspectFit;
             }
@@ -197,8 +197,7 @@ namespace BrainO.Pages
         }
 
         /// <summary>
-        /// Re-reads the user and refreshes the header. An empty URL leaves the previous photo in
-        /// place.
+        /// Re-reads the user and refreshes the header. An empty URL shows the placeholder.
         /// </summary>
         public void UpdateUserInfo()
         {
@@ -214,6 +213,10 @@ namespace BrainO.Pages
                     CachingEnabled = true,
                     CacheValidity = new TimeSpan(5, 0, 0, 0)
                 };
+            }
+            else
+            {
+                profileImage.Source = ImageSource.FromFile("icon_loading");
             }
 
             lblUserName.Text = user.UserName;

@@ -53,7 +53,7 @@ namespace BrainO.Pages
 
         /// <summary>
         /// The frame the player most recently tapped, or null when nothing is selected.
-        /// ChooseOption_Clicked reads it and sets it back to null after a correct answer.
+        /// ChooseOption_Clicked reads it, and each new question sets it back to null.
         /// </summary>
         private BtnImgRender btn { get; set; }
        
@@ -103,7 +103,7 @@ namespace BrainO.Pages
 
         /// <summary>
         /// sel1..sel4 are set to 1 when the matching frame was picked wrong in this round, and
-        /// cleared after a correct confirmation. The only place they are read is the chain of early
+        /// cleared when a new question loads. The only place they are read is the chain of early
         /// returns at the end of btnTest_Clicked.
         /// </summary>
         private int sel1 = 0;
@@ -113,9 +113,8 @@ namespace BrainO.Pages
 
 
         /// <summary>
-        /// Name of the answer confirmed last. Confirming the same name again is refused with a
-        /// toast. After a correct answer it still holds that answer's name, so the next question
-        /// only clashes with it if one of its answers has the same localized name.
+        /// Name of the answer confirmed last in this question. Confirming the same name again is
+        /// refused with a toast. Each new question starts with nothing confirmed.
         /// </summary>
         string chose = "";
         #endregion
@@ -439,9 +438,12 @@ namespace BrainO.Pages
                 var image = ((sender as Image).Source as FileImageSource).File;
                 if (current.Answers.FirstOrDefault(i => i.ImageUrl == image).IsCorrectAnswer)
                 {
-                    // This path adds to Points, but it does not refresh PointsLabel or
-                    // PointsProgress.
                     Points = Points + RoundPoints;
+                    var _Points = new FormattedString();
+                    _Points.Spans.Add(new Span { Text = Points.ToString(), ForegroundColor = Color.Black, Font = Font.SystemFontOfSize(28) });
+                    _Points.Spans.Add(new Span { Text = " Pts.", ForegroundColor = Color.Gray, Font = Font.SystemFontOfSize(14) });
+                    PointsLabel.FormattedText = _Points;
+                    PointsProgress.Progress = Points * 1 / 100;
                     // On the last question, the ad is awaited before the score is built and
                     // dispatched. The scoreHandler is disposed once Dispatch completes.
                     if (CurrentQuestion == Questions.Count - 1)
@@ -517,23 +519,6 @@ namespace BrainO.Pages
             chose = answer.Name;
             if (answer.IsCorrectAnswer)
             {
-                // After a correct answer, the selection is cleared and all four frames go back to
-                // unpressed and fully opaque, before the next question loads.
-                btn = null;
-                btnTest1.Source = "frame_whois";
-                btnTest2.Source = "frame_whois";
-                btnTest3.Source = "frame_whois";
-                btnTest4.Source = "frame_whois";
-                btnTest1.Opacity = 1;
-                btnTest2.Opacity = 1;
-                btnTest3.Opacity = 1;
-                btnTest4.Opacity = 1;
-
-                sel1 = 0;
-                sel2 = 0;
-                sel3 = 0;
-                sel4 = 0;
-
                 Points += RoundPoints;
                 var _Points = new FormattedString();
                 _Points.Spans.Add(new Span { Text = Points.ToString(), ForegroundColor = Color.Black, Font = Font.SystemFontOfSize(28) });
@@ -606,9 +591,25 @@ namespace BrainO.Pages
         /// </summary>
         private void LoadQuestionInfo()
         {
-            // The round value and the picture fading are reset here. Frame opacity and the sel
-            // flags are reset only in ChooseOption_Clicked's correct branch.
+            // The round value, the picture fading, the selection, the frames and the sel flags are
+            // reset here, so each question starts with nothing chosen or confirmed.
             RoundPoints = 20;
+            chose = "";
+            btn = null;
+            btnTest1.Source = "frame_whois";
+            btnTest2.Source = "frame_whois";
+            btnTest3.Source = "frame_whois";
+            btnTest4.Source = "frame_whois";
+            btnTest1.Opacity = 1;
+            btnTest2.Opacity = 1;
+            btnTest3.Opacity = 1;
+            btnTest4.Opacity = 1;
+
+            sel1 = 0;
+            sel2 = 0;
+            sel3 = 0;
+            sel4 = 0;
+
             Answer1.Opacity = 1;
             Answer2.Opacity = 1;
             Answer3.Opacity = 1;

@@ -56,6 +56,10 @@ namespace BrainO.Pages
         /// Pause/UnPause/OnResume methods share one timer.
         /// </summary>
         private static Countdown countdown = new Countdown();
+        /// <summary>
+        /// Set while the game-over alert is up, so that appearing again does not restart the clock.
+        /// </summary>
+        private bool isGameOver;
         private BtnImgRender ButtontnSelectedRef { get; set; }
         private Frame FrameContainer { get; set; }
 
@@ -330,6 +334,7 @@ namespace BrainO.Pages
         {
             countdown.StopUpdating();
             countdown.Completed -= GameOver;
+            isGameOver = true;
             ShowAlert();
         }
 
@@ -608,10 +613,13 @@ namespace BrainO.Pages
             this.ChooseOption.Clicked += ChooseOption_Clicked;
 
             // Each appearance restarts the shared countdown from AmountTime (70), not from the
-            // remaining time.
-            countdown.totalTime = this.AmountTime;
-            countdown.StartUpdating(this.AmountTime, 1);
-            countdown.Completed += GameOver;
+            // remaining time, unless the game is over and its alert is up.
+            if (!isGameOver)
+            {
+                countdown.totalTime = this.AmountTime;
+                countdown.StartUpdating(this.AmountTime, 1);
+                countdown.Completed += GameOver;
+            }
         }
 
         /// <summary>
@@ -651,6 +659,7 @@ namespace BrainO.Pages
         {
             Points = 0;
             Round = 0;
+            isGameOver = false;
 
             countdown.Completed -= GameOver;
             countdown.Completed += GameOver;

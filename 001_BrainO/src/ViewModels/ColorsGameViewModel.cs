@@ -305,14 +305,18 @@ namespace BrainO.ViewModels
         public async void InitializeGame()
         {
 			// The tutorial flag is set before awaiting: closing the tutorial makes the page appear
-			// again, and that appearing re-enters here and starts the game.
+			// again, and that appearing re-enters here and starts the game. A game already running,
+			// or over with its score shown, is left as it is.
 			if (!App.ColorsGameTutorialShowedUp)
 			{
                 App.ColorsGameTutorialShowedUp = true;
 				await ShowTutorial();
 				return;
 			}
-			StartGame();
+			if (StartGameEnabled)
+			{
+				StartGame();
+			}
 		}
 
         #region Game mechanics
@@ -371,12 +375,11 @@ namespace BrainO.ViewModels
 		private void StartLevel()
 		{
 			// Clearing level 10 ends the run; the score is shown and Level reset, but TotalScore
-			// is kept until ResetGameIndicators.
+			// is kept until ResetGameIndicators, which Play again calls.
 			if (Level > 10)
 			{
 				DisplayScore();
 				Level = 1;
-				StartGameEnabled = true;
 			}
 			else
 			{
