@@ -17,7 +17,7 @@ namespace BrainO.Device
     /// </summary>
     public class Screen
     {
-        private const string Help = "commands: <n> | tap <n> | tap <text> | switch <n> on|off | slider <n> <value> | menu | back | answer <button> | drag <row> <col> <row> <col> | quit | help";
+        private const string Help = "commands: <n> | tap <n> | tap <text> | switch <n> on|off | slider <n> <value> | date <n> <yyyy-mm-dd> | menu | back | answer <button> | drag <row> <col> <row> <col> (rows and columns count from 0) | sleep | resume | quit | help";
 
         private readonly Phone phone;
         private readonly List<object> dialogs = new List<object>();
@@ -95,7 +95,7 @@ namespace BrainO.Device
 
         public void Tap(int n)
         {
-            Do(() => Activate(Target(n)));
+            TouchPage(() => Activate(Target(n)));
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace BrainO.Device
         /// </summary>
         public void Tap(string text)
         {
-            Do(() =>
+            TouchPage(() =>
             {
                 Collect();
                 int index = touchables.FindIndex(shownText => shownText.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
@@ -118,17 +118,25 @@ namespace BrainO.Device
 
         public void SetSwitch(int n, bool on)
         {
-            Do(() => TargetOf<Switch>(n).IsToggled = on);
+            TouchPage(() => TargetOf<Switch>(n).IsToggled = on);
         }
 
         public void SetSlider(int n, double value)
         {
-            Do(() => TargetOf<Slider>(n).Value = value);
+            TouchPage(() => TargetOf<Slider>(n).Value = value);
+        }
+
+        /// <summary>
+        /// Picks a date, as the platform's picker does: setting Date raises DateSelected.
+        /// </summary>
+        public void SetDate(int n, DateTime date)
+        {
+            TouchPage(() => TargetOf<DatePicker>(n).Date = date);
         }
 
         public void OpenMenu()
         {
-            Do(() => ((FlyoutPage)app.MainPage).IsPresented = true);
+            TouchPage(() => ((FlyoutPage)app.MainPage).IsPresented = true);
         }
 
         /// <summary>
@@ -137,7 +145,7 @@ namespace BrainO.Device
         /// </summary>
         public void Back()
         {
-            Do(() =>
+            TouchPage(() =>
             {
                 Page modal = app.NavigationProxy.ModalStack.LastOrDefault();
                 if (modal == null && app.MainPage is FlyoutPage flyout && flyout.IsPresented)
@@ -200,7 +208,7 @@ namespace BrainO.Device
                 throw new ArgumentException("a drag goes in a straight line: across, down or diagonal");
             }
 
-            Do(() =>
+            TouchPage(() =>
             {
                 Page page = Visible();
                 Grid grid = LetterGrid(page);
@@ -364,6 +372,9 @@ namespace BrainO.Device
                 case "slider":
                     SetSlider(int.Parse(words[1]), double.Parse(words[2], CultureInfo.InvariantCulture));
                     return null;
+                case "date":
+                    SetDate(int.Parse(words[1]), DateTime.ParseExact(words[2], "yyyy-MM-dd", CultureInfo.InvariantCulture));
+                    return null;
                 case "menu":
                     OpenMenu();
                     return null;
@@ -376,9 +387,13 @@ namespace BrainO.Device
                 case "drag":
                     Drag(int.Parse(words[1]), int.Parse(words[2]), int.Parse(words[3]), int.Parse(words[4]));
                     return null;
+                case "sleep":
                 case "quit":
                     phone.Quit();
                     return "(the app went to sleep)";
+                case "resume":
+                    phone.Resume();
+                    return "(the app is back)";
                 case "help":
                     return Help;
                 default:
@@ -390,6 +405,19 @@ namespace BrainO.Device
         {
             phone.Loop.Invoke(action);
             phone.Loop.RunUntilIdle();
+        }
+
+        /// <summary>
+        /// A touch on the page: while an alert or action sheet is open, the page beneath takes none.
+        /// </summary>
+        private void TouchPage(Action action)
+        {
+            if (OpenDialog() != null)
+            {
+                throw new InvalidOperationException("the alert must be answered first (answer <button>)");
+            }
+
+            Do(action);
         }
 
         private void Open(object dialog)
@@ -675,6 +703,9 @@ namespace BrainO.Device
                     return;
                 case Slider slider:
                     Touch(lines, slider, "slider " + slider.Value.ToString(CultureInfo.InvariantCulture) + " (" + slider.Minimum.ToString(CultureInfo.InvariantCulture) + ".." + slider.Maximum.ToString(CultureInfo.InvariantCulture) + ")");
+                    return;
+                case DatePicker picker:
+                    Touch(lines, picker, "date " + picker.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
                     return;
             }
 
