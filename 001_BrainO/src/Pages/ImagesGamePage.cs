@@ -177,7 +177,7 @@ namespace BrainO.Pages
 
             };
             // The score label has two spans, the number and a smaller gray " Pts." suffix.
-            // ChooseOption_Clicked and ResetGameIndicators rebuild it the same way, but at font
+            // ShowPoints and ResetGameIndicators rebuild it the same way, but at font
             // size 28 instead of 25.
             var _Points = new FormattedString();
             _Points.Spans.Add(new Span { Text = Points.ToString(), ForegroundColor = Color.Black, Font = Font.SystemFontOfSize(25) });
@@ -439,11 +439,7 @@ namespace BrainO.Pages
                 if (current.Answers.FirstOrDefault(i => i.ImageUrl == image).IsCorrectAnswer)
                 {
                     Points = Points + RoundPoints;
-                    var _Points = new FormattedString();
-                    _Points.Spans.Add(new Span { Text = Points.ToString(), ForegroundColor = Color.Black, Font = Font.SystemFontOfSize(28) });
-                    _Points.Spans.Add(new Span { Text = " Pts.", ForegroundColor = Color.Gray, Font = Font.SystemFontOfSize(14) });
-                    PointsLabel.FormattedText = _Points;
-                    PointsProgress.Progress = Points * 1 / 100;
+                    ShowPoints();
                     // On the last question, the ad is awaited before the score is built and
                     // dispatched. The scoreHandler is disposed once Dispatch completes.
                     if (CurrentQuestion == Questions.Count - 1)
@@ -520,13 +516,7 @@ namespace BrainO.Pages
             if (answer.IsCorrectAnswer)
             {
                 Points += RoundPoints;
-                var _Points = new FormattedString();
-                _Points.Spans.Add(new Span { Text = Points.ToString(), ForegroundColor = Color.Black, Font = Font.SystemFontOfSize(28) });
-                _Points.Spans.Add(new Span { Text = " Pts.", ForegroundColor = Color.Gray, Font = Font.SystemFontOfSize(14) });
-                PointsLabel.FormattedText = _Points;
-                // Progress runs from 0 to 1. Five questions at up to 20 points each give at most
-                // 100. For example, 60 points shows as 0.6.
-                PointsProgress.Progress = Points * 1 / 100;
+                ShowPoints();
 
                 if (CurrentQuestion == Questions.Count - 1)
                 {
@@ -762,6 +752,19 @@ namespace BrainO.Pages
         /// ScoreModel.Score when the last question is answered correctly.
         /// </summary>
         private double Points { get; set; }
+
+        /// <summary>
+        /// Shows Points on PointsLabel and PointsProgress. Progress runs from 0 to 1. Five
+        /// questions at up to 20 points each give at most 100. For example, 60 points shows as 0.6.
+        /// </summary>
+        private void ShowPoints()
+        {
+            var _Points = new FormattedString();
+            _Points.Spans.Add(new Span { Text = Points.ToString(), ForegroundColor = Color.Black, Font = Font.SystemFontOfSize(28) });
+            _Points.Spans.Add(new Span { Text = " Pts.", ForegroundColor = Color.Gray, Font = Font.SystemFontOfSize(14) });
+            PointsLabel.FormattedText = _Points;
+            PointsProgress.Progress = Points * 1 / 100;
+        }
 
         /// <summary>
         /// Appends one of four fixed sets of five questions, then shuffles their order. Within a
