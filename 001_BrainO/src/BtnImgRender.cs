@@ -40,7 +40,7 @@ namespace BrainO
 		}
 
 		public static readonly BindableProperty IconSourceProperty =
-			BindableProperty.Create<BtnImgRender, ImageSource>(p => p.Source, default(ImageSource));
+			BindableProperty.Create<BtnImgRender, ImageSource>(p => p.IconSource, default(ImageSource));
 
 		public ImageSource IconSource
 		{
@@ -49,7 +49,7 @@ namespace BrainO
 		}
 
 		public static readonly BindableProperty IconSourcePressProperty =
-			BindableProperty.Create<BtnImgRender, ImageSource>(p => p.Source, default(ImageSource));
+			BindableProperty.Create<BtnImgRender, ImageSource>(p => p.IconSourcePress, default(ImageSource));
 
 		public ImageSource IconSourcePress
 		{
@@ -58,7 +58,7 @@ namespace BrainO
 		}
 
 		public static readonly BindableProperty IconSourceDisabledProperty =
-			BindableProperty.Create<BtnImgRender, ImageSource>(p => p.Source, default(ImageSource));
+			BindableProperty.Create<BtnImgRender, ImageSource>(p => p.IconSourceDisabled, default(ImageSource));
 
 		public ImageSource IconSourceDisabled
 		{

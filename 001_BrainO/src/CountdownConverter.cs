@@ -14,7 +14,7 @@ namespace BrainO
             {
                 return "-- : --";
             }
-            else if (t.TotalSeconds > 86400)
+            else if (t.TotalSeconds >= 86400)
             {
                 return "24 : 00 : 00";
             }

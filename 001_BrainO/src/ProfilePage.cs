@@ -107,7 +107,7 @@ namespace BrainO
             }
             else
             {
-                scoremanager = Xamarinos.DependencyService.GetAll<IScoreManager>(Xamarinos.DependencyFetchTarget.GlobalInstance).Where(x => x.GetScoreManagerType() == ScoreManagerType.LocalDB).FirstOrDefault();
+                scoremanager = Xamarinos.DependencyService.GetAll<IScoreManager>(Xamarinos.DependencyFetchTarget.GlobalInstance).Where(x => x.GetScoreManagerType() == ScoreManagerType.GameCenter).FirstOrDefault();
             }
 
             // With no score manager found, all four scores stay 0 and every label shows 0 Pts.
@@ -653,7 +653,13 @@ namespace BrainO
             this.btnShareInFacebook.Clicked -= BtnShareInFacebook_Clicked;
             this.gestureRecognizerShareInFace.Tapped -= GestureRecognizerShareInFace_Tapped;
             this.btnAccessGameCenter.Clicked -= btnAccessGameCenter_Clicked;
-            this.Dispose();
+            MessagingCenter.Unsubscribe<UserModel>(this, Localizator.Localize("ProfilePageLoginSuccess"));
+            // A page only covered by another one is still on the shown stack and keeps its
+            // controls for when it shows again.
+            if (!App.Navigation.NavigationStack.Contains(this))
+            {
+                this.Dispose();
+            }
             GC.Collect();
         }
 

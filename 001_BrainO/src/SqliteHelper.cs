@@ -86,7 +86,8 @@ namespace BrainO
         }
         public static void deleteInstance()
         {
-            // Drops the cached helper only; its connection is not closed here.
+            // Closes the cached helper's connection and drops the helper.
+            _sqliteHelper?.DBConnection?.Close();
             _sqliteHelper = null;
         }
     }

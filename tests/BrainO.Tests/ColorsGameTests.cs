@@ -179,6 +179,19 @@ namespace BrainO.Tests
         }
 
         [Fact]
+        public void APageThatAppearsBeforeItsFirstLayoutStillStartsTheGame()
+        {
+            App.ColorsGameTutorialShowedUp = true;
+            var page = new ColorsGamePage();
+
+            Phone.Loop.Post(() => page.SendAppearing());
+            Phone.Loop.RunUntilIdle();
+
+            Phone.Loop.Advance(TimeSpan.FromMilliseconds(1250));
+            Assert.Single(Sequence(page));
+        }
+
+        [Fact]
         public void AWrongColorMarksTheMarkerIncorrectAndWithNoPointsOffersRetryOrExit()
         {
             ColorsGamePage page = StartGame();

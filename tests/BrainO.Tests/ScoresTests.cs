@@ -36,9 +36,16 @@ namespace BrainO.Tests
             Phone.Loop.RunUntilIdle();
         }
 
+        /// <summary>
+        /// Stores a score as ScoreHandler does: locally, and on the game service when signed in.
+        /// </summary>
         private static void AddScore(GameType game, double score, DateTime date)
         {
             new LocalDBScoreManager().AddScore(Strings.UserId, new ScoreModel { Type = game, Score = score, Date = date });
+            if (CrossGameCenterManager.Current.IsGameCenterLoggedIn)
+            {
+                new GameCenterScoreManager().AddScore(Strings.UserId, new ScoreModel { Type = game, Score = score, Date = date });
+            }
         }
 
         private void ShowFromMenu(string key)
@@ -61,6 +68,16 @@ namespace BrainO.Tests
                 Console.SetOut(console);
             }
             return printed.ToString();
+        }
+
+        /// <summary>
+        /// Shows another page over the visible one and goes back to it.
+        /// </summary>
+        private void CoverAndUncover()
+        {
+            Phone.Loop.Post(async () => await App.Navigation.PushAsync(new ContentPage()));
+            Phone.Loop.RunUntilIdle();
+            Screen.Back();
         }
 
         public override void Dispose()
@@ -144,6 +161,7 @@ namespace BrainO.Tests
             Assert.Contains(Localize("ProfilePageMathLbl") + Environment.NewLine + "    120 Pts.", shown);
             Assert.Contains(Localize("ProfilePageScoreTotalLbl") + Environment.NewLine + "    165 Pts.", shown);
 
+            CoverAndUncover();
             Screen.Tap(Localize("ProfilePageShareFacebtn"));
             Screen.Answer(Localize("AchivementShareFacebook_Btn"));
             Assert.Equal(Localize("ProfileCurrentScore") + " 165", Assert.Single(Phone.Facebook.Posts));
@@ -165,6 +183,7 @@ namespace BrainO.Tests
             Assert.True(shown.IndexOf(Localize("GameMath") + " 120 Pts.") > today, shown);
 
             var calendar = Screen.VisiblePage.Descendants().OfType<DatePicker>().Single();
+            CoverAndUncover();
             Phone.Loop.Post(() => calendar.Date = DateTime.Today.AddDays(-5));
             Phone.Loop.RunUntilIdle();
             Assert.Contains(DateTime.Today.AddDays(-5).ToShortDateString(), Screen.Render());

@@ -89,7 +89,9 @@ namespace BrainO.Droid
         protected async override void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == BtnImgRender.SourceProperty.PropertyName)
+            // The icons are painted onto the background, so their changes rebuild it too.
+            if (e.PropertyName == BtnImgRender.SourceProperty.PropertyName || e.PropertyName == BtnImgRender.IconSourceProperty.PropertyName ||
+                e.PropertyName == BtnImgRender.IconSourcePressProperty.PropertyName || e.PropertyName == BtnImgRender.IconSourceDisabledProperty.PropertyName)
             {
                 await BuildBackground();
             }
@@ -185,9 +187,7 @@ namespace BrainO.Droid
                                     {
                                         if (_baseElement.IconSourcePress != null)
                                         {
-                                            // This loads IconSource, not IconSourcePress, although
-                                            // IconSourcePress is the property tested.
-                                            using (var bitmapPress = await _baseElement.IconSource.GetImageHandler().LoadImageAsync(_baseElement.IconSource, Context))
+                                            using (var bitmapPress = await _baseElement.IconSourcePress.GetImageHandler().LoadImageAsync(_baseElement.IconSourcePress, Context))
                                             {
                                                 if (!disposed)
                                                 {

@@ -45,11 +45,12 @@ namespace BrainO.Droid
                     Resource.Id.textView);
 
                 TextView.SetBackgroundResource(Resource.Drawable.texbox);
-                // SetBackgroundColor runs after the texbox resource is set, so the cast on the
-                // next line relies on Background being a GradientDrawable at that point.
-                TextView.SetBackgroundColor((((CustomLabel)Element).BackGroundColor).ToAndroid());
-                ((GradientDrawable)TextView.Background).SetColor((((CustomLabel)Element).BorderColor).ToAndroid());
+                // The texbox shape is coloured in place, so Background stays a GradientDrawable.
+                ((GradientDrawable)TextView.Background).SetColor((((CustomLabel)Element).BackGroundColor).ToAndroid());
+                ((GradientDrawable)TextView.Background).SetStroke(((CustomLabel)Element).BorderWidth, (((CustomLabel)Element).BorderColor).ToAndroid());
 
+                // The TextView leaves the inflated layout before the renderer adopts it.
+                RelativeLayout.RemoveView(TextView);
                 SetNativeControl(TextView);
             }
             else

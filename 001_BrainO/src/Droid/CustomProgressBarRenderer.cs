@@ -27,8 +27,8 @@ namespace BrainO.Droid
         {
             base.OnElementChanged(e);
 
-            // The first pass only adopts the inflated wheel and sets no progress, which is first
-            // set on a later element change or ProgressNumber change.
+            // The first pass adopts the inflated wheel; every pass then sets the progress and the
+            // drawable.
             if (Control == null)
             {
                 string Inflater = Android.Content.Context.LayoutInflaterService;
@@ -40,17 +40,17 @@ namespace BrainO.Droid
                 ProgressBar = RelativeLayout.FindViewById<Android.Widget.ProgressBar>(
                     Resource.Id.customProgressWheel);
                 
+                // The wheel leaves the inflated layout before the renderer adopts it.
+                RelativeLayout.RemoveView(ProgressBar);
                 SetNativeControl(ProgressBar);
             }
-            else
-            {                
-                // ProgressNumber is scaled by 100, so 0.42 gives Progress 42; the cast truncates,
-                // so 0.999 gives 99.
-                Control.Progress = (int)(((CustomProgressBar)Element).ProgressNumber * 100);
 
-                Drawable _progressDrawable = this.Resources.GetDrawable(Resource.Drawable.ProgressBarStyleHorizontal);
-                Control.ProgressDrawable = _progressDrawable;
-            }
+            // ProgressNumber is scaled by 100, so 0.42 gives Progress 42; the cast truncates,
+            // so 0.999 gives 99.
+            Control.Progress = (int)(((CustomProgressBar)Element).ProgressNumber * 100);
+
+            Drawable _progressDrawable = this.Resources.GetDrawable(Resource.Drawable.ProgressBarStyleHorizontal);
+            Control.ProgressDrawable = _progressDrawable;
         }
 
         protected override void OnElementPropertyChanged(

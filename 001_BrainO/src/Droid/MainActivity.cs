@@ -186,6 +186,17 @@ namespace BrainO.Droid
                 GameCenterManagerImplementation.GameHelper.OnActivityResult(requestCode, resultCode, data);
             }
 
+            // The resolution has ended either way: the flag is cleared, and on success the client
+            // connects again unless it already is.
+            if (requestCode == RequestResolveError)
+            {
+                mResolvingError = false;
+                if (resultCode == Result.Ok && !mGoogleApiClient.IsConnecting && !mGoogleApiClient.IsConnected)
+                {
+                    mGoogleApiClient.Connect();
+                }
+            }
+
             // Canceled results stop here, so the Facebook callback manager never receives them.
             if (resultCode == Result.Canceled)
                 return;
@@ -254,7 +265,8 @@ namespace BrainO.Droid
                 GameCenterManagerImplementation.GameHelper.Start();
             }
 
-            // Skipped during a resolution; OnConnected clears the flag once a connection succeeds.
+            // Skipped during a resolution; OnConnected clears the flag once a connection succeeds,
+            // and OnActivityResult when the resolution returns.
             if (!mResolvingError)
             {
                 mGoogleApiClient.Connect();
@@ -388,9 +400,8 @@ namespace BrainO.Droid
             // field containing '&' cannot be told apart from a separator.
             var value = App.IsLoggedIn + "&" + FullScoreData + "&" + achievements + "&" + History;
 
-            // ASCII encoding turns every non-ASCII character, such as an accented player name,
-            // into '?'.
-            var payload = Encoding.ASCII.GetBytes(value);
+            // UTF-8 keeps non-ASCII characters, such as an accented player name.
+            var payload = Encoding.UTF8.GetBytes(value);
             var result = await WearableClass.MessageApi.SendMessageAsync(mGoogleApiClient, node, StartActivityPath, payload);
             // A failed send is only logged and not retried.
             if (!result.Status.IsSuccess)

@@ -66,7 +66,9 @@ namespace BrainO.Droid
             }
 
             // A new player is created on every call, so IsPlaying below is always false for it;
-            // earlier players are never released.
+            // the previous player is released first.
+            mpButtons?.Release();
+            mpButtons?.Dispose();
             mpButtons = MediaPlayer.Create(Forms.Context, ResId);
             try
             {

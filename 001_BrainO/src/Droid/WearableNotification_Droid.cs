@@ -7,13 +7,15 @@ namespace BrainO.Droid
     public class WearableNotification_Droid : IWearableNotification
     {
         /// <summary>
-        /// Triggers MainActivity.SendData on a newly constructed MainActivity, then returns a task.
+        /// Triggers MainActivity.SendData on a newly constructed MainActivity, then returns a
+        /// completed task.
         /// </summary>
         public Task<int> ShowData()
         {
             var taskCompleteSource = new TaskCompletionSource<int>();
             MainActivity mainActivity = new MainActivity();
             mainActivity.SendData();
+            taskCompleteSource.TrySetResult(0);
             return taskCompleteSource.Task;
         }
     }

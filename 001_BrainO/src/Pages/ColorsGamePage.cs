@@ -599,8 +599,12 @@ namespace BrainO.Pages
             ViewModel.RemoveImagesFromCollectionEvent += OnRemoveImageFromCollection;
             ViewModel.LoadLevelEvent += OnLevelLoad;
             ViewModel.ChangeImageonCollectionEvent += OnChangeImageFromCollection;
-            // OnAppearing uses the colour buttons created by Layout, so it assumes the first
-            // SizeChanged has already run; if the page appears first, these fields are still null.
+            // OnAppearing uses the colour buttons created by Layout; if the page appears before
+            // its first SizeChanged, the controls are built here first.
+            if (ColorRedButton == null)
+            {
+                ColorsGamePage_SizeChanged(this, EventArgs.Empty);
+            }
             ColorRedButton.Clicked += ColorRedButton_Clicked;
             ColorYellowButton.Clicked += ColorYellowButton_Clicked;
             ColorBlueButton.Clicked += ColorBlueButton_Clicked;

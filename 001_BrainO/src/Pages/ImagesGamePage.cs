@@ -467,11 +467,13 @@ namespace BrainO.Pages
                 else
                 {
 
-                    // A wrong tap costs 5 and fades that picture, which the opacity check above
-                    // then treats as already tried. With three wrong answers per question, the
-                    // round value never drops below 20 - 15 = 5.
+                    // A wrong tap costs 5 and fades that picture and its frame, which the opacity
+                    // checks here and in ChooseOption_Clicked then treat as already tried. With
+                    // three wrong answers per question, the round value never drops below
+                    // 20 - 15 = 5.
                     RoundPoints -= 5;
                     (sender as Image).Opacity = 0.3;
+                    new[] { btnTest1, btnTest2, btnTest3, btnTest4 }[Array.IndexOf(new[] { Answer1, Answer2, Answer3, Answer4 }, sender)].Opacity = 0.3;
                 }
                 Lock = false;
             }

@@ -80,7 +80,7 @@ namespace BrainO.Pages
                 return;
 
             // Acts only for the localized ProfilePageHomeItem title and rebuilds even if it is
-            // current. Unlike NavigateTo, it leaves App.Navigation unchanged.
+            // current.
             if (menu.Title == Brain_O.Localization.Localizator.Localize("ProfilePageHomeItem"))
             {
                 currentPage = menu.Title;
@@ -89,6 +89,7 @@ namespace BrainO.Pages
                     BarBackgroundColor = Color.FromHex("3faff7"),
                     BarTextColor = Color.White
                 };
+                App.Navigation = nav.Navigation;
                 Detail = nav;
             }
 

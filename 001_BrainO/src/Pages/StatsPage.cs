@@ -719,10 +719,15 @@ namespace BrainO.Pages
         protected override async void OnDisappearing()
         {
             base.OnDisappearing();
-            // Handlers are detached before Dispose clears the control fields.
+            // Handlers are detached before Dispose clears the control fields. A page only covered
+            // by another one is still on the shown stack and keeps its controls for when it shows
+            // again.
             btnScores.Clicked -= btnScores_Clicked;
             btnScoreHistory.Clicked -= btnScoreHistory_Clicked;
-            Dispose();
+            if (!App.Navigation.NavigationStack.Contains(this))
+            {
+                Dispose();
+            }
             GC.Collect();
         }
 

@@ -97,6 +97,10 @@ namespace BrainO.Views
                     formatSpan.Spans.Add(new Span { Text = " Pts. ", ForegroundColor = Color.Black, FontSize = fontSize });
                     ScoreLabel.FormattedText = formatSpan;
                 }
+                else
+                {
+                    ScoreLabel.FormattedText = null;
+                }
                 if (ViewModel.GameName.Equals("Colors"))
                 {
                     ImageGame.Source = "icon_gray_1";
