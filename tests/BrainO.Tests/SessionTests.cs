@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using BrainO.Constants;
 using BrainO.Pages;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
@@ -115,6 +116,23 @@ namespace BrainO.Tests
             Screen.Tap(item == null ? "Brain-O" : Localize(item));
 
             Assert.IsType(page, Screen.VisiblePage);
+        }
+
+        [Fact]
+        public void AProfileShownFromAnAlertTakesThePagesPushedAfterIt()
+        {
+            Screen.Tap(Localize("SkipLogin"));
+            var root = (MasterPage)Phone.App.MainPage;
+            var pushed = new ContentPage();
+
+            Phone.Loop.Post(async () =>
+            {
+                root.NavigateAlertTo(new FlyOutMenuItem { Title = Localize("ProfilePageHomeItem"), TargetType = Strings.PageToShow.ProfilePage });
+                await App.Navigation.PushAsync(pushed);
+            });
+            Phone.Loop.RunUntilIdle();
+
+            Assert.Same(pushed, Screen.VisiblePage);
         }
 
         [Fact]
