@@ -41,10 +41,11 @@ namespace BrainO.Tests
         /// </summary>
         private static void AddScore(GameType game, double score, DateTime date)
         {
-            new LocalDBScoreManager().AddScore(Strings.UserId, new ScoreModel { Type = game, Score = score, Date = date });
+            var model = new ScoreModel { Type = game, Score = score, Date = date };
+            new LocalDBScoreManager().AddScore(Strings.UserId, model);
             if (CrossGameCenterManager.Current.IsGameCenterLoggedIn)
             {
-                new GameCenterScoreManager().AddScore(Strings.UserId, new ScoreModel { Type = game, Score = score, Date = date });
+                new GameCenterScoreManager().AddScore(Strings.UserId, model);
             }
         }
 
