@@ -236,8 +236,8 @@ namespace BrainO.Pages
                 FontSize = fontsize + 5,
             };
 
-            ((VisualElement)StartButton).HeightRequest = (8 * App.ScreenHeight) / 100;
-            ((VisualElement)StartButton).WidthRequest = (80 * App.ScreenWidth) / 100;
+            StartButton.HeightRequest = (8 * App.ScreenHeight) / 100;
+            StartButton.WidthRequest = (80 * App.ScreenWidth) / 100;
 
             // The grid has two rows of five. Each X follows the button to its left plus its width
             // and a 3% gap, so the width of a row is five buttons plus four gaps plus the 5% left
@@ -367,8 +367,8 @@ namespace BrainO.Pages
             ScoreAndIconLayout.Children.Add(BrainoIcon);
             ScoreAndIconLayout.Children.Add(LevelLabel);
 
-            ((VisualElement)SequenceLabel).HeightRequest = (8 * App.ScreenHeight) / 100;
-            ((VisualElement)SequenceLabel).WidthRequest = (52 * App.ScreenWidth) / 100;
+            SequenceLabel.HeightRequest = (8 * App.ScreenHeight) / 100;
+            SequenceLabel.WidthRequest = (52 * App.ScreenWidth) / 100;
             SequenceLabel.HorizontalOptions = LayoutOptions.Center;
             SequenceLabel.VerticalTextAlignment = TextAlignment.Center;
             SequenceLabel.HorizontalTextAlignment = TextAlignment.Center;
