@@ -13,8 +13,8 @@ namespace BrainO
              // ImageSource's implicit string conversion.
              if (Xamarin.Forms.Device.OS != TargetPlatform.Android)
              {
-                 var slider = (LargeImage)bindable;
-                 ((Image)bindable).Source = (ImageSource)slider.ImageSource;
+                 var largeImage = (LargeImage)bindable;
+                 largeImage.Source = (ImageSource)largeImage.ImageSource;
              }
          });
 
