@@ -6,7 +6,7 @@ namespace BrainO
 
     public class Diccionario
     {
-        private static List<int> wordUsed;
+        private static List<int> wordsLeft;
         /// <summary>
         /// Localized once, when the type is first used, so a later culture change does not update
         /// these words.
@@ -62,13 +62,13 @@ namespace BrainO
                 // & binds tighter than ||. The pool is rebuilt on the first call of a round with
                 // rep 0, on a first call with fewer than 9 words left, or once more than 20 picks
                 // have been made since the last rebuild.
-                if (rep == 0 & firstTime || (firstTime && wordUsed.Count < 9 || (restriction > 20)))
+                if (rep == 0 & firstTime || (firstTime && wordsLeft.Count < 9 || (restriction > 20)))
                 {
                     // The pool holds indexes into LEVEL3 (0 to 29), not the words themselves.
-                    wordUsed = new List<int>();
+                    wordsLeft = new List<int>();
                     for (int i = 0; i < LEVEL3.Length; i++)
                     {
-                        wordUsed.Add(i);
+                        wordsLeft.Add(i);
                    
                     }
 
@@ -77,8 +77,8 @@ namespace BrainO
 
                 // pos is shared static state: deleteToList removes whichever word was picked last,
                 // so a pick and its removal must not be interleaved with another level-3 pick.
-                pos = wordUsed[rnd.Next(wordUsed.Count)];
-                Console.WriteLine("palabra = " + LEVEL3[pos] + " et left words = {0}", wordUsed.Count);
+                pos = wordsLeft[rnd.Next(wordsLeft.Count)];
+                Console.WriteLine("palabra = " + LEVEL3[pos] + " et left words = {0}", wordsLeft.Count);
                 // Counts picks since the last rebuild. After the 21st pick the next call starts a
                 // full pool again, even if words remain.
                 restriction++;
@@ -96,7 +96,7 @@ namespace BrainO
         /// </summary>
         public static void deleteToList(int level) {
             if (level == 3) {
-                wordUsed.Remove(pos);
+                wordsLeft.Remove(pos);
             }
         }
 
