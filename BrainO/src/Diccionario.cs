@@ -75,7 +75,7 @@ namespace BrainO
                     restriction = 0;
                 }
 
-                // pos is shared static state: deleteToList removes whichever word was picked last,
+                // pos is shared static state: deleteFromList removes whichever word was picked last,
                 // so a pick and its removal must not be interleaved with another level-3 pick.
                 pos = wordsLeft[rnd.Next(wordsLeft.Count)];
                 Console.WriteLine("palabra = " + LEVEL3[pos] + " et left words = {0}", wordsLeft.Count);
@@ -94,7 +94,7 @@ namespace BrainO
         /// Only level 3 tracks used words. Removes by value, so a second call before a new pick
         /// does nothing.
         /// </summary>
-        public static void deleteToList(int level) {
+        public static void deleteFromList(int level) {
             if (level == 3) {
                 wordsLeft.Remove(pos);
             }

@@ -65,7 +65,7 @@ namespace BrainO
 				// the board unchanged.
 				if (palabraValida(linea, columna, orientacion, palabra))
 				{
-					Diccionario.deleteToList(level);
+					Diccionario.deleteFromList(level);
 
 					// ubicar palabra en el tablero
 					Palabra palabraClase = new Palabra(linea, columna, orientacion, palabra, this);
