@@ -441,8 +441,8 @@ namespace BrainO.ViewModels
 		/// if it is, ok, if not, throws an error as incorrect and finishes
 		/// the game.
 		/// </summary>
-		/// <param name="ColorChoosen">Color Button that the user pressed..</param>
-		public void InputColor(int ColorChoosen)
+		/// <param name="colorChosen">Color Button that the user pressed..</param>
+		public void InputColor(int colorChosen)
 		{
 			if (ColorsEnabled == true)
 			{
@@ -450,7 +450,7 @@ namespace BrainO.ViewModels
 				// Taps before any colour has been generated are ignored.
 				if (Sequence.Count > 0)
 				{
-					if (ColorChoosen == Sequence[Counter])
+					if (colorChosen == Sequence[Counter])
 					{
 						ChangeImageonCollectionEvent.Invoke(this,new LargeImageValidationEventArgs{ type = LargeImageValidationType.Approval, position = Counter });
 						LevelDisplayText = Localizator.Localize("ColorsVieModelLevelLbl")+" " + Level + " " + Localizator.Localize("ColorsViewModelCorrectTag");
