@@ -572,12 +572,12 @@ namespace BrainO.ViewModels
 		public async Task<bool> ShowTutorial()
 		{
 			var task = new TaskCompletionSource<bool>();
-            var colorOptionsPage = new ColorsTutorialPage();
-            colorOptionsPage.ShowTutorialFinished = () =>
+            var tutorialPage = new ColorsTutorialPage();
+            tutorialPage.ShowTutorialFinished = () =>
 			{
 				task.TrySetResult(true);
 			};
-			await Page.Navigation.PushModalAsync(colorOptionsPage);
+			await Page.Navigation.PushModalAsync(tutorialPage);
 			return await task.Task;
         }
         #endregion
