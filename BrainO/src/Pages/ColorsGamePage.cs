@@ -544,7 +544,7 @@ namespace BrainO.Pages
             this.SizeChanged += ColorsGamePage_SizeChanged;
         }
 
-        private void ColorsGamePage_SizeChanged(object senderArgs, EventArgs eventArgs)
+        private void ColorsGamePage_SizeChanged(object sender, EventArgs eventArgs)
         {
             // Layout is async void and awaits the font size before it creates any control, so the
             // SetBinding calls that follow rely on the platform helper finishing synchronously; if
