@@ -566,10 +566,10 @@ namespace BrainO
 
           
 
-            // This is subscribed before the Send below, so a restored login reaches OnLoginSucess
+            // This is subscribed before the Send below, so a restored login reaches OnLoginSuccess
             // on this page. Sender and receiver build the message name from the same localized
             // key, so both must resolve it in the same culture to match.
-            MessagingCenter.Subscribe<UserModel>(this, Localizator.Localize("ProfilePageLoginSuccess"), OnLoginSucess);
+            MessagingCenter.Subscribe<UserModel>(this, Localizator.Localize("ProfilePageLoginSuccess"), OnLoginSuccess);
             // Without a live session, a stored user that passes CheckIfPreviousLoginExists is
             // restored and announced; otherwise the login modal is shown.
             if (!App.IsLoggedIn)
@@ -721,7 +721,7 @@ namespace BrainO
                     App.FacebookCurrentUserData = null;
                     // Passing null clears the photo and skips the Game Center login that a real
                     // user would trigger.
-                    OnLoginSucess(null);
+                    OnLoginSuccess(null);
                     ((App.MainApp.MainPage as Pages.MasterPage)).NavigateTo(new FlyOutMenuItem { Title = Localizator.Localize("ProfilePageHomeItem"), TargetType = Strings.PageToShow.MainPage, IconSource = "icon_menu_home" });
                     // The login modal is pushed after the navigation to the home page.
                     this.PresentLoginModal();
@@ -788,7 +788,7 @@ namespace BrainO
         /// Null means signed out, and only the photo is cleared. For a real user, the Game Center
         /// login is started without waiting for its result, and only when the service is available.
         /// </summary>
-        private void OnLoginSucess(UserModel data)
+        private void OnLoginSuccess(UserModel data)
         {
             if (data == null)
             {
