@@ -19,7 +19,7 @@ namespace BrainO
 		Label lblTitleGame { get; set; } = new Label();
 		Label lblDescriptionTitle { get; set; } = new Label();
 		BtnImgRender btnShareInFacebook { get; set; } = new BtnImgRender();
-		BtnImgRender btnDisconnect { get; set; } = new BtnImgRender();
+		BtnImgRender btnClose { get; set; } = new BtnImgRender();
 		/// <summary>
 		/// Localized game name used in the share text. It stays empty for a type the switch does
 		/// not list.
@@ -47,7 +47,7 @@ namespace BrainO
 				lblTitleGame = null;
 				lblDescriptionTitle = null;
 				btnShareInFacebook = null;
-				btnDisconnect = null;
+				btnClose = null;
 			}
 		}
 		public Action AchivementShownFinished { get; set; }
@@ -56,13 +56,13 @@ namespace BrainO
 			base.OnAppearing();
 			// Handlers are attached here and removed in OnDisappearing, so they are live only
 			// while the page is shown.
-			btnDisconnect.Clicked += btnDisconnect_Clicked;
+			btnClose.Clicked += btnClose_Clicked;
 			btnShareInFacebook.Clicked += btnShareInFacebook_Clicked;
 		}
 		protected override async void OnDisappearing()
 		{
 			base.OnDisappearing();
-			btnDisconnect.Clicked -= btnDisconnect_Clicked;
+			btnClose.Clicked -= btnClose_Clicked;
 			btnShareInFacebook.Clicked -= btnShareInFacebook_Clicked;
 			// The caller is notified before Dispose clears the controls and before the forced
 			// collection.
@@ -74,11 +74,11 @@ namespace BrainO
 			GC.Collect();
 		}
 
-		async void btnDisconnect_Clicked(object sender, EventArgs e)
+		async void btnClose_Clicked(object sender, EventArgs e)
 		{
 			// The handler unhooks itself before the awaits, so a second tap during the sound or
 			// the pop cannot start a second PopModalAsync.
-			btnDisconnect.Clicked -= btnDisconnect_Clicked;
+			btnClose.Clicked -= btnClose_Clicked;
 			if (App.SoundButtons)
 				await DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame");
 			await Navigation.PopModalAsync();
@@ -189,15 +189,15 @@ namespace BrainO
 			btnShareInFacebook.FontFamily = Device.OnPlatform("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
 			btnShareInFacebook.VerticalOptions = LayoutOptions.EndAndExpand;
 			btnShareInFacebook.HorizontalOptions = LayoutOptions.CenterAndExpand;
-			btnDisconnect.Source = "boton_fb_1";
-			btnDisconnect.SourcePress = "boton_fb_press_1";
-			btnDisconnect.SourceDisabled = "boton_fb_1_disabled";
-			btnDisconnect.Text = Localizator.Localize("CloseTag");
-			btnDisconnect.FontSize = metricSize + 2;
-			btnDisconnect.TextColor = Color.White;
-			btnDisconnect.FontFamily = Device.OnPlatform("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
-			btnDisconnect.VerticalOptions = LayoutOptions.EndAndExpand;
-			btnDisconnect.HorizontalOptions = LayoutOptions.CenterAndExpand;
+			btnClose.Source = "boton_fb_1";
+			btnClose.SourcePress = "boton_fb_press_1";
+			btnClose.SourceDisabled = "boton_fb_1_disabled";
+			btnClose.Text = Localizator.Localize("CloseTag");
+			btnClose.FontSize = metricSize + 2;
+			btnClose.TextColor = Color.White;
+			btnClose.FontFamily = Device.OnPlatform("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
+			btnClose.VerticalOptions = LayoutOptions.EndAndExpand;
+			btnClose.HorizontalOptions = LayoutOptions.CenterAndExpand;
 
 
 			StackLayout stack = new StackLayout();
@@ -245,7 +245,7 @@ namespace BrainO
 				Constraint.RelativeToParent((parent) => { return 78 * parent.Width / 100; }),
 				Constraint.RelativeToParent((parent) => { return 8 * parent.Height / 100; }));
 
-			MainRelativeLayout.Children.Add(btnDisconnect,
+			MainRelativeLayout.Children.Add(btnClose,
 				Constraint.RelativeToParent((parent) => { return 10 * parent.Width / 100; }),
 				Constraint.RelativeToView(btnShareInFacebook, (parent, view) => { return view.Y + view.Height +3* parent.Height / 100; }),
 				Constraint.RelativeToParent((parent) => { return 80 * parent.Width / 100; }),
