@@ -204,8 +204,7 @@ namespace BrainO
 			// The stack starts at 10% of the parent width and is as wide as the parent. A right
 			// padding of 20% of the screen width (72 on a 360-wide screen) pulls the text back
 			// from the right edge.
-			var mytamñoletras = 20 * App.ScreenWidth / 100;
-			stack.Padding = new Thickness(0,0,mytamñoletras,0);
+			stack.Padding = new Thickness(0,0,20 * App.ScreenWidth / 100,0);
 			stack.Children.Add(lblDescriptionTitle);
 
 			
