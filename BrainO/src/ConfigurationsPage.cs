@@ -266,7 +266,7 @@ public class ConfigurationsPage : ContentPage
 		lblMusicVolume.VerticalTextAlignment = TextAlignment.Center;
 		layoutMusicVolumeOptions.Children.Add(lblMusicVolume);
 
-		slider.Value = (double)App.Volume;
+		slider.Value = App.Volume;
 		slider.WidthRequest = 110;
 		slider.BackgroundColor = Color.Transparent;
 		slider.VerticalOptions = LayoutOptions.Center;

@@ -309,7 +309,7 @@ namespace BrainO.Pages
             MathButton.Text = Localizator.Localize("StatsPageMathBtn");
             MathButton.BackgroundColor = Color.FromHex("#607D8B");
             MathButton.TextColor = Color.White;
-            MathButton.FontSize = (double)buttonsFontSize;
+            MathButton.FontSize = buttonsFontSize;
             // OnPlatform takes the iOS, Android and Windows Phone values in that order. The null
             // third value leaves the default font there.
             MathButton.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold",
@@ -332,7 +332,7 @@ namespace BrainO.Pages
             ColorsButton.Text = Localizator.Localize("StatsPageColorsBtn");
             ColorsButton.BackgroundColor = Color.FromHex("#607D8B");
             ColorsButton.TextColor = Color.White;
-            ColorsButton.FontSize = (double)buttonsFontSize;
+            ColorsButton.FontSize = buttonsFontSize;
             ColorsButton.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold",
                     "Arial Rounded MT Bold", null);
             ColorsButton.Clicked += (object sender, EventArgs e) => {
@@ -347,7 +347,7 @@ namespace BrainO.Pages
             WhoIsButton.Text = Localizator.Localize("StatsPageWhoIsBtn");
             WhoIsButton.BackgroundColor = Color.FromHex("#607D8B");
             WhoIsButton.TextColor = Color.White;
-            WhoIsButton.FontSize = (double)buttonsFontSize;
+            WhoIsButton.FontSize = buttonsFontSize;
             WhoIsButton.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold",
                     "Arial Rounded MT Bold", null);
             WhoIsButton.Clicked += (object sender, EventArgs e) => {
@@ -362,7 +362,7 @@ namespace BrainO.Pages
             MemoryButton.Text = Localizator.Localize("StatsPageMemoryBtn");
             MemoryButton.BackgroundColor = Color.FromHex("#607D8B");
             MemoryButton.TextColor = Color.White;
-            MemoryButton.FontSize = (double)buttonsFontSize;
+            MemoryButton.FontSize = buttonsFontSize;
             MemoryButton.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold",
                     "Arial Rounded MT Bold", null);
             MemoryButton.Clicked += (object sender, EventArgs e) => {
@@ -470,10 +470,10 @@ namespace BrainO.Pages
             btnScores.VerticalOptions = LayoutOptions.EndAndExpand;
             btnScores.HorizontalOptions = LayoutOptions.CenterAndExpand;
             btnScores.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
-            btnScores.FontSize = (double)(buttonsFontSize);
+            btnScores.FontSize = buttonsFontSize;
 
             btnScoreHistory.Text = Localizator.Localize("StatsPageHistoryScoreBtn");
-            btnScoreHistory.FontSize = (double)(buttonsFontSize);
+            btnScoreHistory.FontSize = buttonsFontSize;
             btnScoreHistory.TextColor = Color.White;
             btnScoreHistory.Source = "boton_login_press";
             btnScoreHistory.SourcePress = "boton_login_press";
