@@ -65,7 +65,7 @@ namespace BrainO
 			DateLabel.HorizontalTextAlignment = TextAlignment.Center;
 			DateLabel.VerticalTextAlignment = TextAlignment.Center;
 
-			var stackLayout = new StackLayout
+			View = new StackLayout
 			{
 				BackgroundColor = Color.FromHex("#78909C"),
 				Padding = new Thickness(10, 0),
@@ -73,8 +73,6 @@ namespace BrainO
 
 				Children = { GameName, DateLabel,  ScoreGame, },
 			};
-
-			View = stackLayout;
 		}
 
 		public HeaderStatsCell()
