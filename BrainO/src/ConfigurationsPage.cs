@@ -164,8 +164,8 @@ public class ConfigurationsPage : ContentPage
 
 		int fontSize = await DependencyService.Get<IHelperPlataform>().GetFontSize("ConfigurationPage");
 		// Horizontal padding is 6% of the screen width. For example, a width of 360 gives 21.6.
-		double fingermSize = ((6 * App.ScreenWidth) / 100);
-		layoutPhoto.Padding = new Thickness(fingermSize, 0, 0, 0);
+		double sidePadding = ((6 * App.ScreenWidth) / 100);
+		layoutPhoto.Padding = new Thickness(sidePadding, 0, 0, 0);
 		lblPhoto.Text = Localizator.Localize("ConfigurationsPhotoLbl");
 		lblPhoto.TextColor = Color.FromHex("#424242");
 		// Row labels use the platform font size plus 2. The credits button uses the platform size
@@ -202,7 +202,7 @@ public class ConfigurationsPage : ContentPage
 
 		layoutPhoto.BackgroundColor = Color.White;
 
-		layoutName.Padding = new Thickness(fingermSize, 0, fingermSize, 0);
+		layoutName.Padding = new Thickness(sidePadding, 0, sidePadding, 0);
 		lblName.Text = Localizator.Localize("ConfigurationsNameLbl");
 		lblName.TextColor = Color.FromHex("#424242");
 		lblName.FontSize = fontSize + 2;
@@ -222,7 +222,7 @@ public class ConfigurationsPage : ContentPage
 
 		layoutName.BackgroundColor = Color.White;
 
-		layoutLastSeen.Padding = new Thickness(fingermSize, 0, fingermSize, 0);
+		layoutLastSeen.Padding = new Thickness(sidePadding, 0, sidePadding, 0);
 		lblLastSeen.Text = Localizator.Localize("ConfigurationsLastSeenLbl");
 		lblLastSeen.TextColor = Color.FromHex("#424242");
 		lblLastSeen.FontSize = fontSize + 2;
@@ -240,7 +240,7 @@ public class ConfigurationsPage : ContentPage
 
 		layoutLastSeen.BackgroundColor = Color.White;
 
-		layoutNotifications.Padding = new Thickness(fingermSize, 0, fingermSize, 0);
+		layoutNotifications.Padding = new Thickness(sidePadding, 0, sidePadding, 0);
 		lblNotifications.Text = Localizator.Localize("ConfigurationsNotificationsLbl");
 		lblNotifications.TextColor = Color.FromHex("#424242");
 		lblNotifications.FontSize = fontSize + 2;
@@ -258,7 +258,7 @@ public class ConfigurationsPage : ContentPage
 		// register or cancel notifications, or play a sound.
 		switchNotifications.Toggled += switchNotifications_Toggled;
 
-		layoutMusicVolumeOptions.Padding = new Thickness(fingermSize, 0, fingermSize, 0);
+		layoutMusicVolumeOptions.Padding = new Thickness(sidePadding, 0, sidePadding, 0);
 		lblMusicVolume.Text = Localizator.Localize("ConfigurationsMusicVolumeLbl");
 		lblMusicVolume.TextColor = Color.FromHex("#424242");
 		lblMusicVolume.FontSize = fontSize + 2;
@@ -281,7 +281,7 @@ public class ConfigurationsPage : ContentPage
 
 		layoutMusicVolumeOptions.BackgroundColor = Color.White;
 
-		layoutMusicOptions.Padding = new Thickness(fingermSize, 0, fingermSize, 0);
+		layoutMusicOptions.Padding = new Thickness(sidePadding, 0, sidePadding, 0);
 		lblSilentMusic.Text = Localizator.Localize("ConfigurationsSilentMusicLbl");
 		lblSilentMusic.TextColor = Color.FromHex("#424242");
 		lblSilentMusic.FontSize = fontSize + 2;
@@ -299,7 +299,7 @@ public class ConfigurationsPage : ContentPage
 
 		layoutMusicOptions.BackgroundColor = Color.White;
 
-		layoutMusicButtons.Padding = new Thickness(fingermSize, 0, fingermSize, 0);
+		layoutMusicButtons.Padding = new Thickness(sidePadding, 0, sidePadding, 0);
 		lblSoundButtons.Text = Localizator.Localize("ConfigurationsSoundButtonsLbl");
 		lblSoundButtons.TextColor = Color.FromHex("#424242");
 		lblSoundButtons.FontSize = fontSize + 2;
