@@ -165,7 +165,7 @@ namespace BrainO.Pages
         void Layout()
         {
 			// Button font size is 3.8% of screen width, e.g. 1080 wide gives about 41.
-			var _size = (3.8 * App.ScreenWidth) / 100;
+			var buttonFontSize = (3.8 * App.ScreenWidth) / 100;
 
 			BackgroundImage = "Aset_1";
 
@@ -197,7 +197,7 @@ namespace BrainO.Pages
             imgAnimLogin.WidthRequest = (20 * App.ScreenWidth) / 100;
 
             FacebookLogin.Text = Localizator.Localize("Login_Facebook_Btn");
-			FacebookLogin.FontSize = _size;
+			FacebookLogin.FontSize = buttonFontSize;
 			FacebookLogin.Image = new FileImageSource { File = "icon_facebook_blanco" };
 			FacebookLogin.Source = "boton_fb_1";
 			FacebookLogin.SourcePress = "boton_fb_press_1";
