@@ -443,9 +443,9 @@ namespace BrainO
                     Strings.UserId = string.Empty;
                     App.FacebookCurrentUserData = null;
 
-                    // With null data, OnLoginSucess returns at once. This call changes nothing in
+                    // With null data, OnLoginSuccess returns at once. This call changes nothing in
                     // the flyout.
-                    OnLoginSucess(null);
+                    OnLoginSuccess(null);
                     PresentLoginModal();
 
                     // After a disconnect the music is forced back on at volume 100, whatever the
@@ -490,7 +490,7 @@ namespace BrainO
         /// App.MainApp.MainPage to be a MasterDetailPage whose Master is a FlyOutMenuPage,
         /// otherwise the cast chain yields null and throws.
         /// </summary>
-        private void OnLoginSucess(UserModel data)
+        private void OnLoginSuccess(UserModel data)
         {
             if (data == null)
                 return;
@@ -517,7 +517,7 @@ namespace BrainO
         /// </summary>
         public async void OnAppearing()
         {
-            MessagingCenter.Subscribe<UserModel>(this, Localizator.Localize("Login_Msj_Success"), OnLoginSucess);
+            MessagingCenter.Subscribe<UserModel>(this, Localizator.Localize("Login_Msj_Success"), OnLoginSuccess);
             if (!App.IsLoggedIn)
             {
                 // Skipped once App.IsLoggedIn is true, so returning to the menu does not re-check
@@ -531,7 +531,7 @@ namespace BrainO
                 {
                     App.FacebookCurrentUserData = user;
                     // Sent after the Subscribe above. This instance receives its own message and
-                    // runs OnLoginSucess with the stored user.
+                    // runs OnLoginSuccess with the stored user.
                     MessagingCenter.Send<UserModel>(user, Localizator.Localize("Login_Msj_Success"));
                 }
             }
