@@ -27,31 +27,31 @@ namespace BrainO
 		{
 			// Stays 0 for a game type with no case below. Scores of 100 or more would then be
 			// recorded under that value.
-			AchievementType achivementType = 0;
+			AchievementType achievementType = 0;
 			string PtsIntGameText = string.Empty;
 			switch (scoremodel.Type)
 			{
 				case GameType.Colors:
 					{
-						achivementType = AchievementType.ColorRockStar;
+						achievementType = AchievementType.ColorRockStar;
 						PtsIntGameText = Localizator.Localize("PtsIntGameColorsText");
 					}
 					break;
 				case GameType.Math:
 					{
-						achivementType = AchievementType.MathGladiator;
+						achievementType = AchievementType.MathGladiator;
 						PtsIntGameText = Localizator.Localize("PtsIntGameMathText");
 					}
 					break;
 				case GameType.Memory:
 					{
-						achivementType = AchievementType.EideticMaster;
+						achievementType = AchievementType.EideticMaster;
 						PtsIntGameText = Localizator.Localize("PtsIntGameMemoryText");
 					}
 					break;
 				case GameType.Letter:
 					{
-						achivementType = AchievementType.TrueDetective;
+						achievementType = AchievementType.TrueDetective;
 						PtsIntGameText = Localizator.Localize("PtsIntGameLetterText");
 					}
 					break;
@@ -82,11 +82,11 @@ namespace BrainO
 			{
 				// The count is read before the new achievement is stored. Reading it afterwards
 				// would never return zero.
-				int scoreAchievementCount = await Helpers.GetAchievementsTotal.GetTotalAchievements(achivementType);
+				int scoreAchievementCount = await Helpers.GetAchievementsTotal.GetTotalAchievements(achievementType);
 
 				UserAchievement userAchievement = new UserAchievement()
 				{
-					Type = achivementType,
+					Type = achievementType,
 					IdScoreModel = scoremodel.Id
 				};
 
