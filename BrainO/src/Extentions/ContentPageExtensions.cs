@@ -61,26 +61,26 @@ namespace BrainO.Extentions
             };
             closeTI.Clicked += OnExitClicked;
 			EventHandler OnHelpClicked = null;
-			var closeTH = new ToolbarItem();
-			closeTH.Text = "Help";
+			var helpTI = new ToolbarItem();
+			helpTI.Text = "Help";
 			OnHelpClicked = async (s, e) =>
 			{
-				closeTH.Clicked -= OnHelpClicked;
+				helpTI.Clicked -= OnHelpClicked;
 
 				// A new tutorial page is pushed on every tap; the handler is re-attached only
 				// after the push completes, which blocks double pushes.
 				var colorOptionsPage = new ColorsTutorialPage();
 				await page.Navigation.PushModalAsync(colorOptionsPage);
 
-				closeTH.Clicked += OnHelpClicked;
+				helpTI.Clicked += OnHelpClicked;
 			};
-			closeTH.Clicked += OnHelpClicked;
+			helpTI.Clicked += OnHelpClicked;
 
 			// Only the colours page gets Help, placed before Close. This match is against the
 			// localized title, so it depends on the page title being set before the call.
 			if (page.Title == Localizator.Localize("PageColorsTitle")) 
 			{
-				page.ToolbarItems.Add(closeTH);
+				page.ToolbarItems.Add(helpTI);
 				page.ToolbarItems.Add(closeTI);
 			}
 			else 
