@@ -69,8 +69,7 @@ namespace BrainO.Extentions
 
 				// A new tutorial page is pushed on every tap; the handler is re-attached only
 				// after the push completes, which blocks double pushes.
-				var colorOptionsPage = new ColorsTutorialPage();
-				await page.Navigation.PushModalAsync(colorOptionsPage);
+				await page.Navigation.PushModalAsync(new ColorsTutorialPage());
 
 				helpTI.Clicked += OnHelpClicked;
 			};
