@@ -65,9 +65,9 @@ namespace BrainO
         SqliteHelper(string userid)
         {
             DB_NAME = string.Format("{0}.db3", userid);
-            getDBConnection();
+            openDBConnection();
         }
-        void getDBConnection()
+        void openDBConnection()
         {
             try
             {
