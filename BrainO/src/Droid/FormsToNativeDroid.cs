@@ -19,10 +19,10 @@ namespace BrainO.Droid
             viewGroup.LayoutParameters = layoutParams;
 
             view.Layout(size);
-            var height = view.WidthRequest * 3;
-            var width = view.HeightRequest * 3;
+            var width = view.WidthRequest * 3;
+            var height = view.HeightRequest * 3;
 
-            viewGroup.Layout(0, 0, (int)height, (int)width);
+            viewGroup.Layout(0, 0, (int)width, (int)height);
             return viewGroup;
         }
     }
