@@ -88,9 +88,9 @@ namespace BrainO.Droid.Helpers
                     achievements.Add(new Achievements() { Type = "MathAchievement", IsGet = false });
                 }
 
-                var letAch = userAchievements.Where(x => x.Type == AchievementType.TrueDetective).Select(x => x.Type).OrderByDescending(x => x).FirstOrDefault();
+                var whoIsAch = userAchievements.Where(x => x.Type == AchievementType.TrueDetective).Select(x => x.Type).OrderByDescending(x => x).FirstOrDefault();
 
-                if (letAch == AchievementType.TrueDetective)
+                if (whoIsAch == AchievementType.TrueDetective)
                 {
                     achievements.Add(new Achievements() { Type = "WhoIsAchievement", IsGet = true });
                 }
@@ -109,9 +109,9 @@ namespace BrainO.Droid.Helpers
                     achievements.Add(new Achievements() { Type = "MemoryAchievement", IsGet = false });
                 }
 
-                var letterAch = userAchievements.Where(x => x.Type == AchievementType.ColorRockStar).Select(x => x.Type).OrderByDescending(x => x).FirstOrDefault();
+                var colorsAch = userAchievements.Where(x => x.Type == AchievementType.ColorRockStar).Select(x => x.Type).OrderByDescending(x => x).FirstOrDefault();
 
-                if (letterAch == AchievementType.ColorRockStar)
+                if (colorsAch == AchievementType.ColorRockStar)
                 {
                     achievements.Add(new Achievements() { Type = "ColorsAchievement", IsGet = true });
                 }
