@@ -28,18 +28,18 @@ namespace BrainO.Droid
             if (Control != null)
             {
                 // Here's the class we originally created
-                var Element = base.Element as ImageLoadingAnimRender;
+                var animElement = base.Element as ImageLoadingAnimRender;
 
-                var clsBulb = new AnimationDrawable();
-                clsBulb.OneShot = false;
+                var animation = new AnimationDrawable();
+                animation.OneShot = false;
                 // SourceList must hold at least four entries; each frame lasts 100 ms, so one
                 // cycle takes 400 ms.
-                clsBulb.AddFrame(ResourceManager.GetDrawable(this.Resources, Element.SourceList[0]), 100);
-                clsBulb.AddFrame(ResourceManager.GetDrawable(this.Resources, Element.SourceList[1]), 100);
-                clsBulb.AddFrame(ResourceManager.GetDrawable(this.Resources, Element.SourceList[2]), 100);
-                clsBulb.AddFrame(ResourceManager.GetDrawable(this.Resources, Element.SourceList[3]), 100);
-                Control.Background = clsBulb;
-                clsBulb.Start();
+                animation.AddFrame(ResourceManager.GetDrawable(this.Resources, animElement.SourceList[0]), 100);
+                animation.AddFrame(ResourceManager.GetDrawable(this.Resources, animElement.SourceList[1]), 100);
+                animation.AddFrame(ResourceManager.GetDrawable(this.Resources, animElement.SourceList[2]), 100);
+                animation.AddFrame(ResourceManager.GetDrawable(this.Resources, animElement.SourceList[3]), 100);
+                Control.Background = animation;
+                animation.Start();
             }
         }
     }
