@@ -18,15 +18,15 @@ namespace BrainO.Droid.LocalNotifications
         /// </summary>
         public override void OnReceive(Context context, Intent intent)
         {
-            var lAction = intent.Action;
+            var action = intent.Action;
             var title = intent.GetStringExtra("Title");
             var message = intent.GetStringExtra("Message");
-            var lService = new Intent(context, typeof(CalendarAlarmService));
-            lService.SetData(Android.Net.Uri.Parse("custom://" + lAction));
-            lService.SetAction(lAction);
-            lService.PutExtra("Title", title);
-            lService.PutExtra("Message", message);
-            context.StartService(lService);
+            var serviceIntent = new Intent(context, typeof(CalendarAlarmService));
+            serviceIntent.SetData(Android.Net.Uri.Parse("custom://" + action));
+            serviceIntent.SetAction(action);
+            serviceIntent.PutExtra("Title", title);
+            serviceIntent.PutExtra("Message", message);
+            context.StartService(serviceIntent);
         }
 
     }
