@@ -230,14 +230,14 @@ namespace BrainO.Droid
                                 {
                                     if (_baseElement.IconSourceDisabled != null)
                                     {
-                                        using (var bitmaprDisabled = await _baseElement.IconSourceDisabled.GetImageHandler().LoadImageAsync(_baseElement.IconSourceDisabled, Context))
+                                        using (var bitmapDisabled = await _baseElement.IconSourceDisabled.GetImageHandler().LoadImageAsync(_baseElement.IconSourceDisabled, Context))
                                         {
                                             if (!disposed)
                                             {
-                                                var btnD = PasteTwoImages(imgDisable, bitmaprDisabled, _baseElement.IconAlign);
+                                                var btnDisabled = PasteTwoImages(imgDisable, bitmapDisabled, _baseElement.IconAlign);
                                                 statesBackground.AddState(
                                                  new[] { -Android.Resource.Attribute.StateEnabled },
-                                                new BitmapDrawable(btnD));
+                                                new BitmapDrawable(btnDisabled));
                                             }
                                             else
                                             {
