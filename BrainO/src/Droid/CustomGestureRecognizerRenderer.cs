@@ -70,7 +70,7 @@ namespace BrainO.Droid
                                 // Grid row and column are one based here, while LetterItems is
                                 // zero based and indexed by column then row. The color is read
                                 // before the cell is painted, so the handler can restore it.
-                                var color = (Xamarin.Forms.Color)modelView.LetterItems[Grid.GetColumn(child) - 1][Grid.GetRow(child) - 1].BackgroundLetter;
+                                var color = modelView.LetterItems[Grid.GetColumn(child) - 1][Grid.GetRow(child) - 1].BackgroundLetter;
                                 modelView.LetterItems[Grid.GetColumn(child) - 1][Grid.GetRow(child) - 1].BackgroundLetter = Xamarin.Forms.Color.FromHex("#FF4500");
                                 ids.Add(id, color);
                                 letras.Add(letter);

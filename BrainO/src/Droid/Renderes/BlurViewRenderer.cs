@@ -49,7 +49,7 @@ namespace BrainO.Droid.Renderes
             try
             {
                 // Snapshots the first child of the third ancestor of the native control.
-                var bitmaps = BlurBuilder.blur(((Android.Views.ViewGroup)((Android.Views.View)Control).Parent.Parent.Parent).GetChildAt(0));
+                var bitmaps = BlurBuilder.blur(((Android.Views.ViewGroup)Control.Parent.Parent.Parent).GetChildAt(0));
                 Control.SetImageBitmap(bitmaps);
             }
             catch
