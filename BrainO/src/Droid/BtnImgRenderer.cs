@@ -60,8 +60,7 @@ namespace BrainO.Droid
             // element.
             if (e.OldElement == null)
             {
-                Typeface tf = Typeface.CreateFromAsset(Forms.Context.Assets, "ARLRDBD.TTF");
-                Control.SetTypeface(tf, Android.Graphics.TypefaceStyle.Bold);
+                Control.SetTypeface(Typeface.CreateFromAsset(Forms.Context.Assets, "ARLRDBD.TTF"), Android.Graphics.TypefaceStyle.Bold);
 
                 BtnImgRender _baseElement = Element as BtnImgRender;
 

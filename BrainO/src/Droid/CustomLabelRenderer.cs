@@ -34,9 +34,7 @@ namespace BrainO.Droid
             // background on the existing control.
             if (Control == null)
             {
-                string Inflater = Android.Content.Context.LayoutInflaterService;
-
-                LayoutInflater LayoutInflater = (LayoutInflater)Context.GetSystemService(Inflater);
+                LayoutInflater LayoutInflater = (LayoutInflater)Context.GetSystemService(Android.Content.Context.LayoutInflaterService);
 
                 RelativeLayout = (Android.Widget.RelativeLayout)LayoutInflater.Inflate(
                     Resource.Layout.CustomControl, null, false);

@@ -31,8 +31,7 @@ namespace BrainO.Droid
             // drawable.
             if (Control == null)
             {
-                string Inflater = Android.Content.Context.LayoutInflaterService;
-                LayoutInflater LayoutInflater = (LayoutInflater)Context.GetSystemService(Inflater);
+                LayoutInflater LayoutInflater = (LayoutInflater)Context.GetSystemService(Android.Content.Context.LayoutInflaterService);
 
                 RelativeLayout = (Android.Widget.RelativeLayout) LayoutInflater.Inflate(
                     Resource.Layout.CustomControlProgressBar, null, false);
@@ -49,8 +48,7 @@ namespace BrainO.Droid
             // so 0.999 gives 99.
             Control.Progress = (int)(((CustomProgressBar)Element).ProgressNumber * 100);
 
-            Drawable _progressDrawable = this.Resources.GetDrawable(Resource.Drawable.ProgressBarStyleHorizontal);
-            Control.ProgressDrawable = _progressDrawable;
+            Control.ProgressDrawable = this.Resources.GetDrawable(Resource.Drawable.ProgressBarStyleHorizontal);
         }
 
         protected override void OnElementPropertyChanged(

@@ -17,8 +17,7 @@ namespace BrainO.Droid
             base.OnElementChanged(e);
 
 			// The typeface is loaded again from assets for each label that is created.
-			Typeface tf = Typeface.CreateFromAsset (Forms.Context.Assets, "ARLRDBD.TTF");
-			Control.Typeface = tf;
+			Control.Typeface = Typeface.CreateFromAsset (Forms.Context.Assets, "ARLRDBD.TTF");
         }
     }
 }

@@ -13,8 +13,7 @@ namespace BrainO.Droid
         public Task<int> ShowData()
         {
             var taskCompleteSource = new TaskCompletionSource<int>();
-            MainActivity mainActivity = new MainActivity();
-            mainActivity.SendData();
+            new MainActivity().SendData();
             taskCompleteSource.TrySetResult(0);
             return taskCompleteSource.Task;
         }
