@@ -60,8 +60,7 @@ namespace BrainO.Droid
             // element.
             if (e.OldElement == null)
             {
-                Typeface tf = Typeface.CreateFromAsset(Forms.Context.Assets, "ARLRDBD.TTF");
-                Control.SetTypeface(tf, Android.Graphics.TypefaceStyle.Bold);
+                Control.SetTypeface(Typeface.CreateFromAsset(Forms.Context.Assets, "ARLRDBD.TTF"), Android.Graphics.TypefaceStyle.Bold);
 
                 BtnImgRender _baseElement = Element as BtnImgRender;
 
@@ -230,14 +229,14 @@ namespace BrainO.Droid
                                 {
                                     if (_baseElement.IconSourceDisabled != null)
                                     {
-                                        using (var bitmaprDisabled = await _baseElement.IconSourceDisabled.GetImageHandler().LoadImageAsync(_baseElement.IconSourceDisabled, Context))
+                                        using (var bitmapDisabled = await _baseElement.IconSourceDisabled.GetImageHandler().LoadImageAsync(_baseElement.IconSourceDisabled, Context))
                                         {
                                             if (!disposed)
                                             {
-                                                var btnD = PasteTwoImages(imgDisable, bitmaprDisabled, _baseElement.IconAlign);
+                                                var btnDisabled = PasteTwoImages(imgDisable, bitmapDisabled, _baseElement.IconAlign);
                                                 statesBackground.AddState(
                                                  new[] { -Android.Resource.Attribute.StateEnabled },
-                                                new BitmapDrawable(btnD));
+                                                new BitmapDrawable(btnDisabled));
                                             }
                                             else
                                             {
