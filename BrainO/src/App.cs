@@ -113,10 +113,10 @@ namespace BrainO
 
 		public static bool SilentMusic
 		{
-			get { return Preferences.MusicEnabled; }
+			get { return Preferences.SilentMusic; }
 			set
 			{
-				Preferences.MusicEnabled = value;
+				Preferences.SilentMusic = value;
 			}
 		}
 

@@ -45,7 +45,7 @@ namespace BrainO
 
         #region Implementation
 
-        public bool MusicEnabled
+        public bool SilentMusic
         {
             get
             {
