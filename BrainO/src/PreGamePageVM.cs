@@ -59,7 +59,7 @@ namespace BrainO
         /// True means a button press may run. It is cleared while a press is handled so that
         /// repeated taps are ignored.
         /// </summary>
-        protected bool _clickedFlag = true;
+        protected bool _canHandleClick = true;
         #endregion
 
         #region Initializers
@@ -313,20 +313,20 @@ namespace BrainO
         /// </summary>
         public async void StartGameButtonAction()
         {
-            if (_clickedFlag)
+            if (_canHandleClick)
             {
                 lock (this)
                 {
                     //double-check
-                    if (_clickedFlag)
+                    if (_canHandleClick)
                     {
-                        _clickedFlag = false;
+                        _canHandleClick = false;
                         if (App.SoundButtons)
                         {
                             DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame").Wait();
                         }
                         App.Navigation.PopAsync();
-                        _clickedFlag = true;
+                        _canHandleClick = true;
                     }
                 }
             }
@@ -335,19 +335,19 @@ namespace BrainO
 
         public async void BackButtonAction()
         {
-            if (_clickedFlag)
+            if (_canHandleClick)
             {
                 lock (this)
                 {
                     //double-check
-                    if (_clickedFlag)
+                    if (_canHandleClick)
                     {
-                        _clickedFlag = false;
+                        _canHandleClick = false;
                         if (App.SoundButtons)
                         {
                             DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame").Wait();
                         }
-                        _clickedFlag = true;
+                        _canHandleClick = true;
                     }
                 }
                 // The stack here is [menu, game, pre-game]. Removing index 1 first drops the game
