@@ -50,7 +50,7 @@ namespace BrainO
 				btnClose = null;
 			}
 		}
-		public Action AchivementShownFinished { get; set; }
+		public Action AchievementShownFinished { get; set; }
 		protected override async void OnAppearing()
 		{
 			base.OnAppearing();
@@ -66,8 +66,8 @@ namespace BrainO
 			btnShareInFacebook.Clicked -= btnShareInFacebook_Clicked;
 			// The caller is notified before Dispose clears the controls and before the forced
 			// collection.
-			if (AchivementShownFinished != null)
-				AchivementShownFinished();
+			if (AchievementShownFinished != null)
+				AchievementShownFinished();
 			// After this the control fields are null, so one instance serves a single showing;
 			// create a new page for each award.
 			Dispose();

@@ -123,7 +123,7 @@ namespace BrainO
 				// Recurses once without an achievement page, so after the modal closes the normal
 				// score alert still shows. The outer task completes only after that inner alert
 				// has been answered.
-				achievementPage.AchivementShownFinished = async () =>
+				achievementPage.AchievementShownFinished = async () =>
 				{
 					await DisplayScoreAlert(scoremodel, PtsIntGameText);
 
