@@ -8,7 +8,7 @@ namespace BrainO
     {
         public Label name { get; set; }
 
-        public StackLayout viewCellContet { get; set; }
+        public StackLayout viewCellContent { get; set; }
 
         public Image iconItem { get; set; }
 
@@ -38,7 +38,7 @@ namespace BrainO
             name.HorizontalTextAlignment = TextAlignment.Center;
             name.VerticalTextAlignment = TextAlignment.Center;
 
-            viewCellContet = new StackLayout()
+            viewCellContent = new StackLayout()
             {
                 Padding = new Thickness(10, 0, 0, 0),
                 Spacing = 10,
@@ -47,7 +47,7 @@ namespace BrainO
                 Children = { this.iconItem, this.name }
             };
 
-            View = viewCellContet;
+            View = viewCellContent;
         }
     }
 }
