@@ -59,7 +59,7 @@ namespace BrainO
 				int orientacion = generator.Next(Orientacion.ORIENTACION.Length);
 
 				// palabra
-				string palabra = Diccionario.getRandom(level, rep, (palabrasGeneradas == 0 ? true : false));
+				string palabra = Diccionario.getRandom(level, rep, palabrasGeneradas == 0);
 
 				// Every cell is checked before anything is written, so a rejected attempt leaves
 				// the board unchanged.
