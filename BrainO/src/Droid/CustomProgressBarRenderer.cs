@@ -1,4 +1,3 @@
-using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using BrainO;
