@@ -131,15 +131,15 @@ namespace BrainO
             // Convert.ToInt32 rounds to nearest, with ties to even. With ScreenWidth 360, 360 * 4
             // / 100 = 14.4 rounds to 14, so the total uses 14 - 1 + 7 = 20 and its Pts. suffix
             // uses 18.
-            var GenericMore = new FormattedString();
-            GenericMore.Spans.Add(new Span
+            var totalPointsText = new FormattedString();
+            totalPointsText.Spans.Add(new Span
             {
                 Text = totalPoints.ToString(),
                 ForegroundColor = Color.Black,
                 FontSize = System.Convert.ToInt32(App.ScreenWidth * 4 / 100) - 1 + 7,
                 FontFamily = "Arial Rounded MT Bold",
             });
-            GenericMore.Spans.Add(new Span
+            totalPointsText.Spans.Add(new Span
             {
                 FontFamily = "Arial Rounded MT Bold",
                 Text = " Pts.",
@@ -147,58 +147,58 @@ namespace BrainO
                 FontSize = System.Convert.ToInt32(App.ScreenWidth * 4 / 100) - 1 + 5
 
             });
-            lblTotalPoints.FormattedText = GenericMore;
+            lblTotalPoints.FormattedText = totalPointsText;
             lblTotalPoints.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center;
             lblTotalPoints.HorizontalOptions = Xamarin.Forms.LayoutOptions.CenterAndExpand;
             lblTotalPoints.VerticalOptions = Xamarin.Forms.LayoutOptions.CenterAndExpand;
 
             // The per-game values use + 3 on both spans. With ScreenWidth 360 that is 14 - 1 + 3 =
             // 16.
-            var GenericMore2 = new FormattedString();
-            GenericMore2.Spans.Add(new Span
+            var mathPointsText = new FormattedString();
+            mathPointsText.Spans.Add(new Span
             {
                 Text = Score_Math_Level.ToString(),
                 ForegroundColor = Color.Black,
                 FontSize = System.Convert.ToInt32(App.ScreenWidth * 4 / 100) - 1 + 3,
                 FontFamily = "Arial Rounded MT Bold",
             });
-            GenericMore2.Spans.Add(new Span
+            mathPointsText.Spans.Add(new Span
             {
                 Text = " Pts.",
                 ForegroundColor = Color.Gray,
                 FontSize = System.Convert.ToInt32(App.ScreenWidth * 4 / 100) - 1 + 3,
                 FontFamily = "Arial Rounded MT Bold",
             });
-            lblMathPoints.FormattedText = GenericMore2;
+            lblMathPoints.FormattedText = mathPointsText;
             lblMathPoints.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center;
 
-            var GenericMore3 = new FormattedString();
-            GenericMore3.Spans.Add(new Span
+            var colorsPointsText = new FormattedString();
+            colorsPointsText.Spans.Add(new Span
             {
                 Text = Score_Colors_Level.ToString(),
                 ForegroundColor = Color.Black,
                 FontSize = System.Convert.ToInt32(App.ScreenWidth * 4 / 100) - 1 + 3,
                 FontFamily = "Arial Rounded MT Bold",
             });
-            GenericMore3.Spans.Add(new Span
+            colorsPointsText.Spans.Add(new Span
             {
                 Text = " Pts.",
                 ForegroundColor = Color.Gray,
                 FontSize = System.Convert.ToInt32(App.ScreenWidth * 4 / 100) - 1 + 3,
                 FontFamily = "Arial Rounded MT Bold",
             });
-            lblColorsPoints.FormattedText = GenericMore3;
+            lblColorsPoints.FormattedText = colorsPointsText;
             lblColorsPoints.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center;
 
-            var GenericMore4 = new FormattedString();
-            GenericMore4.Spans.Add(new Span
+            var whoIsPointsText = new FormattedString();
+            whoIsPointsText.Spans.Add(new Span
             {
                 Text = Score_Letter_Level.ToString(),
                 ForegroundColor = Color.Black,
                 FontSize = System.Convert.ToInt32(App.ScreenWidth * 4 / 100) - 1 + 3,
                 FontFamily = "Arial Rounded MT Bold",
             });
-            GenericMore4.Spans.Add(new Span
+            whoIsPointsText.Spans.Add(new Span
             {
                 Text = " Pts.",
                 ForegroundColor = Color.Gray,
@@ -206,25 +206,25 @@ namespace BrainO
                 FontFamily = "Arial Rounded MT Bold",
             });
             // The WhoIs column shows the Letter game score.
-            lblWhoIsPoints.FormattedText = GenericMore4;
+            lblWhoIsPoints.FormattedText = whoIsPointsText;
             lblWhoIsPoints.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center;
 
-            var GenericMore5 = new FormattedString();
-            GenericMore5.Spans.Add(new Span
+            var memoryPointsText = new FormattedString();
+            memoryPointsText.Spans.Add(new Span
             {
                 Text = Score_Memory_Level.ToString(),
                 ForegroundColor = Color.Black,
                 FontSize = System.Convert.ToInt32(App.ScreenWidth * 4 / 100) - 1 + 3,
                 FontFamily = "Arial Rounded MT Bold",
             });
-            GenericMore5.Spans.Add(new Span
+            memoryPointsText.Spans.Add(new Span
             {
                 Text = " Pts.",
                 ForegroundColor = Color.Gray,
                 FontSize = System.Convert.ToInt32(App.ScreenWidth * 4 / 100) - 1 + 3,
                 FontFamily = "Arial Rounded MT Bold",
             });
-            lblMemoryPoints.FormattedText = GenericMore5;
+            lblMemoryPoints.FormattedText = memoryPointsText;
             lblMemoryPoints.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center;
         }
 
