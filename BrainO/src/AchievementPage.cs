@@ -15,7 +15,7 @@ namespace BrainO
 		UserAchievement achievementType;
 		Label lblNowYouHave { get; set; } = new Label();
 		RelativeLayout MainRelativeLayout { get; set; } = new RelativeLayout();
-		LargeImage imgGladiator { get; set; } = new LargeImage();
+		LargeImage imgAchievement { get; set; } = new LargeImage();
 		Label lblTitleGame { get; set; } = new Label();
 		Label lblDescriptionTitle { get; set; } = new Label();
 		BtnImgRender btnShareInFacebook { get; set; } = new BtnImgRender();
@@ -43,7 +43,7 @@ namespace BrainO
 			{
 				lblNowYouHave = null;
 				MainRelativeLayout = null;
-				imgGladiator = null;
+				imgAchievement = null;
 				lblTitleGame = null;
 				lblDescriptionTitle = null;
 				btnShareInFacebook = null;
@@ -133,35 +133,35 @@ namespace BrainO
 			lblNowYouHave.TextColor = Color.Black; 
 			lblNowYouHave.FontSize = metricSize + 8;
 			lblNowYouHave.HorizontalTextAlignment = TextAlignment.Center;
-			imgGladiator.Aspect = Aspect.AspectFit;
+			imgAchievement.Aspect = Aspect.AspectFit;
 			switch (achievementType.Type)
 			{
 				case AchievementType.TrueDetective:
-					imgGladiator.Source = ImageSource.FromFile("icon_prize_big_3");
+					imgAchievement.Source = ImageSource.FromFile("icon_prize_big_3");
 					lblTitleGame.Text = Localizator.Localize("lbl_TitleGame_TrueDetective");
 					Game = Localizator.Localize("GameWhoIs");
 					lblDescriptionTitle.Text = Localizator.Localize("Description_AchievementWhoIs_Lbl");
 					break;
 				case AchievementType.MathGladiator:
-					imgGladiator.Source = ImageSource.FromFile("icon_prize_big_1");
+					imgAchievement.Source = ImageSource.FromFile("icon_prize_big_1");
 					lblTitleGame.Text = Localizator.Localize("lbl_TitleGame_MathGladiator");
 					Game = Localizator.Localize("GameMath");
 					lblDescriptionTitle.Text = Localizator.Localize("Description_AchievementMath_Lbl");
 					break;
 				case AchievementType.EideticMaster:
-					imgGladiator.Source = ImageSource.FromFile("icon_prize_big_4");
+					imgAchievement.Source = ImageSource.FromFile("icon_prize_big_4");
 					lblTitleGame.Text = Localizator.Localize("lbl_TitleGame_EideticMaster");
 					Game = Localizator.Localize("GameMemory");
 					lblDescriptionTitle.Text = Localizator.Localize("Description_AchievementMemory_Lbl");
 					break;
 				case AchievementType.ColorRockStar:
-					imgGladiator.Source = ImageSource.FromFile("icon_prize_big_2");
+					imgAchievement.Source = ImageSource.FromFile("icon_prize_big_2");
 					lblTitleGame.Text = Localizator.Localize("lbl_TitleGame_ColorRockstar");
 					Game = Localizator.Localize("GameColors");
 					lblDescriptionTitle.Text = Localizator.Localize("Description_AchievementColors_Lbl");
 					break;
 				case AchievementType.EliteGamer:
-					imgGladiator.Source = ImageSource.FromFile("icon_prize_big_6");
+					imgAchievement.Source = ImageSource.FromFile("icon_prize_big_6");
 					lblTitleGame.Text = Localizator.Localize("EliteGammer");
 					Game = Localizator.Localize("EliteGammer");
 					lblDescriptionTitle.Text = Localizator.Localize("Description_AchievementEliteGammer_Lbl");
@@ -169,7 +169,7 @@ namespace BrainO
 			}
 			// The image is square with a side of 35% of the screen height, e.g. 280 on an 800-high
 			// screen.
-			imgGladiator.WidthRequest = imgGladiator.HeightRequest = 35 * App.ScreenHeight / 100;
+			imgAchievement.WidthRequest = imgAchievement.HeightRequest = 35 * App.ScreenHeight / 100;
 			lblTitleGame.TextColor = Color.Red;
 			lblTitleGame.FontSize = metricSize + 10;
 			// The arguments are for iOS, Android and Windows Phone in that order, so the rounded
@@ -217,7 +217,7 @@ namespace BrainO
 				Constraint.RelativeToParent((parent) => { return parent.Width; }),
 				Constraint.RelativeToParent((parent) => { return 10 * parent.Height / 100; }));
 
-			MainRelativeLayout.Children.Add(imgGladiator,
+			MainRelativeLayout.Children.Add(imgAchievement,
 			Constraint.RelativeToParent((parent) => { return parent.Width - parent.Width; }),
 			Constraint.RelativeToView(lblNowYouHave, (parent, view) => { return view.Y + view.Height; }),
 			Constraint.RelativeToParent((parent) => { return parent.Width; }),
@@ -225,7 +225,7 @@ namespace BrainO
 
 			MainRelativeLayout.Children.Add(lblTitleGame,
 			Constraint.RelativeToParent((parent) => { return parent.Width - parent.Width; }),
-				Constraint.RelativeToView(imgGladiator, (parent, view) => { return view.Y + view.Height; }),
+				Constraint.RelativeToView(imgAchievement, (parent, view) => { return view.Y + view.Height; }),
 				Constraint.RelativeToParent((parent) => { return parent.Width; }),
 				Constraint.RelativeToParent((parent) => { return 10 * parent.Height / 100; }));
 
