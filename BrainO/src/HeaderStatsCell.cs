@@ -23,21 +23,21 @@ namespace BrainO
 			// both at 0, the height is 0 and the font size is 4. Example: height 640 gives 38.4.
 			this.Height = 6 * App.ScreenHeight / 100;
 
-			int pixel = 0;
+			int fontSize = 0;
 			if (Device.OS == TargetPlatform.Android)
 			{
 				// Example: a width of 360 gives 9 + 1 = 10, so a font size of 13. Elsewhere, 3.5%
 				// gives 12.6, rounded to 13, so 14 + 3 = 17.
-				pixel = Convert.ToInt32((App.ScreenWidth * 2.5) / 100) + 1;
+				fontSize = Convert.ToInt32((App.ScreenWidth * 2.5) / 100) + 1;
 			}
 			else
 			{
-				pixel = Convert.ToInt32((App.ScreenWidth * 3.5) / 100) + 1;
+				fontSize = Convert.ToInt32((App.ScreenWidth * 3.5) / 100) + 1;
 			}
 
 			GameName.Text = Brain_O.Localization.Localizator.Localize("HeaderCellGameName");
 			GameName.TextColor = Color.White;
-			GameName.FontSize = pixel + 3;
+			GameName.FontSize = fontSize + 3;
 			// Arguments are iOS, Android, WinPhone; null keeps the default font there.
 			GameName.FontFamily = Device.OnPlatform("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
 			GameName.HorizontalOptions = LayoutOptions.Start;
@@ -47,7 +47,7 @@ namespace BrainO
 
 			ScoreGame.Text = Brain_O.Localization.Localizator.Localize("HeaderCellScoreGame");
 			ScoreGame.TextColor = Color.White;
-			ScoreGame.FontSize = pixel + 3;
+			ScoreGame.FontSize = fontSize + 3;
 			ScoreGame.FontFamily = Device.OnPlatform("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
 			ScoreGame.HorizontalOptions = LayoutOptions.EndAndExpand;
 			ScoreGame.VerticalOptions = LayoutOptions.Center;
@@ -55,7 +55,7 @@ namespace BrainO
 			ScoreGame.HorizontalTextAlignment = TextAlignment.Center;
 
 			DateLabel.TextColor = Color.White;
-			DateLabel.FontSize = pixel + 3;
+			DateLabel.FontSize = fontSize + 3;
 			DateLabel.FontFamily = Device.OnPlatform("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
 			DateLabel.HorizontalOptions = LayoutOptions.CenterAndExpand;
 			DateLabel.VerticalOptions = LayoutOptions.Center;
