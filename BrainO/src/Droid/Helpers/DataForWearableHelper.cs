@@ -14,7 +14,7 @@ namespace BrainO.Droid.Helpers
 
         /// <summary>
         /// Builds history as "Game_Score_ShortDate-", oldest day first. Only the first five entries
-        /// overall are written, because weekNumber counts entries, not days or weeks. Returns an
+        /// overall are written, because entryCount counts entries, not days. Returns an
         /// empty string when there is no local DB manager or no scores.
         /// </summary>
         public static string ScoreHistoryForWearable()
@@ -43,17 +43,17 @@ namespace BrainO.Droid.Helpers
                             group sortList by sortList.DatePlay into eventGroup
                             select new Grouping<string, StatsVM>(eventGroup.Key.ToShortDateString(), eventGroup);
 
-                var groupedproducts = query.ToList();
-                int weekNumber = 0;
-                foreach (var group in groupedproducts.ToList())
+                var groupedStats = query.ToList();
+                int entryCount = 0;
+                foreach (var group in groupedStats.ToList())
                 {
                     foreach (var stat in group.ToList())
                     {
-                        if (weekNumber < 5)
+                        if (entryCount < 5)
                         {
                             historyData = historyData + stat.GameName + "_" + stat.Score + "_" + stat.DatePlay.ToShortDateString() + "-";
                         }
-                        weekNumber++;
+                        entryCount++;
                     }   
                 }
             }
