@@ -128,7 +128,7 @@ namespace BrainO.Pages
         public ImagesGamePage()
         {
             Layout();
-            LoadDummynInfo();
+            LoadQuestionSet();
             LoadQuestionInfo();
         }
 
@@ -740,10 +740,10 @@ namespace BrainO.Pages
             PointsProgress.Progress = 0;
             PointsProgress.Progress = Points * 1 / 100;
             CurrentQuestion = 0;
-            // Clear comes first because LoadDummynInfo appends to Questions instead of replacing
+            // Clear comes first because LoadQuestionSet appends to Questions instead of replacing
             // it.
             Questions.Clear();
-            LoadDummynInfo();
+            LoadQuestionSet();
             LoadQuestionInfo();
         }
 
@@ -773,7 +773,7 @@ namespace BrainO.Pages
         /// set, each question uses a different group of four pictures, and the correct picture's
         /// Name and the question Text come from the same localization key.
         /// </summary>
-        void LoadDummynInfo()
+        void LoadQuestionSet()
         {
 
             // The upper bound is exclusive, so this gives 1 to 4. The final else covers 4.
