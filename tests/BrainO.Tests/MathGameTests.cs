@@ -91,7 +91,7 @@ namespace BrainO.Tests
 
             Choose(page, false);
             Assert.Single(Screen.Touchables, text => text.EndsWith("(disabled)"));
-            Assert.Equal(0.3, Private<BtnImgRender>(page, "ButtontnSelectedRef").Opacity);
+            Assert.Equal(0.3, Private<BtnImgRender>(page, "SelectedAnswer").Opacity);
             Assert.Contains("00 : 01 : 09", Screen.Render());
             Assert.Equal(0, Private<double>(page, "Points"));
 

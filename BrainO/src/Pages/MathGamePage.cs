@@ -60,7 +60,7 @@ namespace BrainO.Pages
         /// Set while the game-over alert is up, so that appearing again does not restart the clock.
         /// </summary>
         private bool isGameOver;
-        private BtnImgRender ButtontnSelectedRef { get; set; }
+        private BtnImgRender SelectedAnswer { get; set; }
         private Frame FrameContainer { get; set; }
 
         #endregion Propiedades
@@ -385,7 +385,7 @@ namespace BrainO.Pages
         {
             if (App.SoundButtons) await DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame");
 
-            if (this.ButtontnSelectedRef == null)
+            if (this.SelectedAnswer == null)
             {
                 await AlertManager.ShowToasSelectOption(Localizator.Localize("MathChooseOptionAsk"));
                 return;
@@ -393,13 +393,13 @@ namespace BrainO.Pages
 
             // An opacity of 0.3 marks a choice already judged wrong in this question (set in the
             // else branch below). Choosing it again only shows a toast.
-            if (this.ButtontnSelectedRef.Opacity == 0.3)
+            if (this.SelectedAnswer.Opacity == 0.3)
             {
                 await AlertManager.ShowToasSelectOption(Localizator.Localize("MathChooseOptionAnother"));
                 return;
             }
 
-            if (!this.ButtontnSelectedRef.IsEnabled || string.IsNullOrWhiteSpace(this.ButtontnSelectedRef.Text))
+            if (!this.SelectedAnswer.IsEnabled || string.IsNullOrWhiteSpace(this.SelectedAnswer.Text))
             {
                 await AlertManager.ShowToasSelectOption(Localizator.Localize("MathChooseOptionAsk"));
                 return;
@@ -407,22 +407,22 @@ namespace BrainO.Pages
 
             // Tag "1" marks the submitted button. Tags go back to "0" on a correct answer and in
             // GetRandonValues.
-            if (this.ButtontnSelectedRef.Id == Answer1.Id)
+            if (this.SelectedAnswer.Id == Answer1.Id)
             {
                 Answer1.TextColor = Color.Gray;
                 Answer1.Tag = "1";
             }
-            else if (this.ButtontnSelectedRef.Id == Answer2.Id)
+            else if (this.SelectedAnswer.Id == Answer2.Id)
             {
                 Answer2.TextColor = Color.Gray;
                 Answer2.Tag = "1";
             }
-            else if (this.ButtontnSelectedRef.Id == Answer3.Id)
+            else if (this.SelectedAnswer.Id == Answer3.Id)
             {
                 Answer3.TextColor = Color.Gray;
                 Answer3.Tag = "1";
             }
-            else if (this.ButtontnSelectedRef.Id == Answer4.Id)
+            else if (this.SelectedAnswer.Id == Answer4.Id)
             {
                 Answer4.TextColor = Color.Gray;
                 Answer4.Tag = "1";
@@ -430,7 +430,7 @@ namespace BrainO.Pages
             // A correct answer adds the current RoundPoints, adds one second to the timer and
             // draws a new question. A wrong answer costs 2.5 from RoundPoints and one second. With
             // three wrong choices, the worst case still scores 10 − 3 × 2.5 = 2.5.
-            if (Double.Parse(this.ButtontnSelectedRef.Text) == Result)
+            if (Double.Parse(this.SelectedAnswer.Text) == Result)
             {
                 var fileValueImage1 = ((FileImageSource)Answer1.Source).File;
                 var fileValueImage2 = ((FileImageSource)Answer2.Source).File;
@@ -449,7 +449,7 @@ namespace BrainO.Pages
                 if (fileValueImage4 != "frame_math")
                     Answer4.Source = "frame_math";
 
-                ButtontnSelectedRef = null;
+                SelectedAnswer = null;
 
 
                 Answer1.TextColor = Color.Black;
@@ -490,8 +490,8 @@ namespace BrainO.Pages
                 // The wrong choice is disabled and dimmed, so it cannot be submitted again. Only
                 // the selection reference survives, until a correct answer or a new question
                 // clears it.
-                ButtontnSelectedRef.IsEnabled = false;
-                ButtontnSelectedRef.Source = "frame_math";
+                SelectedAnswer.IsEnabled = false;
+                SelectedAnswer.Source = "frame_math";
                 // The penalty applies to this question only, because GetRandonValues resets
                 // RoundPoints to 10.
                 RoundPoints = RoundPoints - 2.5;
@@ -499,19 +499,19 @@ namespace BrainO.Pages
                 countdown.StartUpdating(countdown.RemainTime, 1);
 
 
-                if (this.ButtontnSelectedRef.Id == Answer1.Id)
+                if (this.SelectedAnswer.Id == Answer1.Id)
                 {
                     Answer1.Opacity = 0.3;
                 }
-                else if (this.ButtontnSelectedRef.Id == Answer2.Id)
+                else if (this.SelectedAnswer.Id == Answer2.Id)
                 {
                     Answer2.Opacity = 0.3;
                 }
-                else if (this.ButtontnSelectedRef.Id == Answer3.Id)
+                else if (this.SelectedAnswer.Id == Answer3.Id)
                 {
                     Answer3.Opacity = 0.3;
                 }
-                else if (this.ButtontnSelectedRef.Id == Answer4.Id)
+                else if (this.SelectedAnswer.Id == Answer4.Id)
                 {
                     Answer4.Opacity = 0.3;
                 }
@@ -524,8 +524,8 @@ namespace BrainO.Pages
 
             // The selection is stored before the enabled check. A tap on a disabled button still
             // becomes the current selection, and ChooseOption_Clicked then rejects it.
-            this.ButtontnSelectedRef = sender as BtnImgRender;
-            if (!this.ButtontnSelectedRef.IsEnabled)
+            this.SelectedAnswer = sender as BtnImgRender;
+            if (!this.SelectedAnswer.IsEnabled)
                 return;
 
             // Only the tapped button shows the pressed image and the other three revert to the
@@ -535,7 +535,7 @@ namespace BrainO.Pages
             var fileValueImage3 = ((FileImageSource)Answer3.Source).File;
             var fileValueImage4 = ((FileImageSource)Answer4.Source).File;
 
-            if (this.ButtontnSelectedRef.Id == Answer1.Id)
+            if (this.SelectedAnswer.Id == Answer1.Id)
             {
                 if (fileValueImage1 != "frame_math_press")
                     Answer1.Source = "frame_math_press";
@@ -549,7 +549,7 @@ namespace BrainO.Pages
                 if (fileValueImage4 != "frame_math")
                     Answer4.Source = "frame_math";
             }
-            else if (this.ButtontnSelectedRef.Id == Answer2.Id)
+            else if (this.SelectedAnswer.Id == Answer2.Id)
             {
                 if (fileValueImage1 != "frame_math")
                     Answer1.Source = "frame_math";
@@ -563,7 +563,7 @@ namespace BrainO.Pages
                 if (fileValueImage4 != "frame_math")
                     Answer4.Source = "frame_math";
             }
-            else if (this.ButtontnSelectedRef.Id == Answer3.Id)
+            else if (this.SelectedAnswer.Id == Answer3.Id)
             {
                 if (fileValueImage1 != "frame_math")
                     Answer1.Source = "frame_math";
@@ -577,7 +577,7 @@ namespace BrainO.Pages
                 if (fileValueImage4 != "frame_math")
                     Answer4.Source = "frame_math";
             }
-            else if (this.ButtontnSelectedRef.Id == Answer4.Id)
+            else if (this.SelectedAnswer.Id == Answer4.Id)
             {
                 if (fileValueImage1 != "frame_math")
                     Answer1.Source = "frame_math";
@@ -805,7 +805,7 @@ namespace BrainO.Pages
             Answer3.TextColor = Color.Black;
             Answer4.TextColor = Color.Black;
 
-            this.ButtontnSelectedRef = null;
+            this.SelectedAnswer = null;
         }
 
         private double GetRandomNumber(double Lower, double Greatest)
