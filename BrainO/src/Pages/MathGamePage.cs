@@ -71,7 +71,7 @@ namespace BrainO.Pages
 
         public MathGamePage()
         {
-            this.GetRandonValues();
+            this.GetRandomValues();
             this.Layout();
             this.SizeChanged += MathGamePage_SizeChanged;
         }
@@ -406,7 +406,7 @@ namespace BrainO.Pages
             }
 
             // Tag "1" marks the submitted button. Tags go back to "0" on a correct answer and in
-            // GetRandonValues.
+            // GetRandomValues.
             if (this.SelectedAnswer.Id == Answer1.Id)
             {
                 Answer1.TextColor = Color.Gray;
@@ -482,7 +482,7 @@ namespace BrainO.Pages
 
                 Round++;
 
-                this.GetRandonValues();
+                this.GetRandomValues();
 
             }
             else
@@ -492,7 +492,7 @@ namespace BrainO.Pages
                 // clears it.
                 SelectedAnswer.IsEnabled = false;
                 SelectedAnswer.Source = "frame_math";
-                // The penalty applies to this question only, because GetRandonValues resets
+                // The penalty applies to this question only, because GetRandomValues resets
                 // RoundPoints to 10.
                 RoundPoints = RoundPoints - 2.5;
                 countdown.RemainTime -= 1;
@@ -675,7 +675,7 @@ namespace BrainO.Pages
             countdown.StartUpdating(AmountTime, 1);
 
 
-            this.GetRandonValues();
+            this.GetRandomValues();
         }
 
         /// <summary>
@@ -683,7 +683,7 @@ namespace BrainO.Pages
         /// all four answer buttons are re-enabled, untagged, fully opaque and black, and nothing
         /// stays selected. The constructor, ResetGameIndicators and a correct answer all call it.
         /// </summary>
-        private void GetRandonValues()
+        private void GetRandomValues()
         {
             RoundPoints = 10.0;
             Random rnd1 = new Random();
@@ -735,7 +735,7 @@ namespace BrainO.Pages
                     // has already done it.
                     if (this.Result < 0)
                     {
-                        GetRandonValues();
+                        GetRandomValues();
                         return;
                     }
                     break;
@@ -817,7 +817,7 @@ namespace BrainO.Pages
 
             // A new Random is created on every call and seeded from the clock. Calls made in quick
             // succession can therefore return the same value, and the retry loops in
-            // GetRandonValues absorb those repeats.
+            // GetRandomValues absorb those repeats.
             Random r = new Random();
             return r.NextDouble() * (Greatest - Lower) + Lower;
         }
