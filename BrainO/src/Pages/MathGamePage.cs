@@ -629,12 +629,12 @@ namespace BrainO.Pages
         {
             if (App.SoundButtons) await DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame");
 
-            var mainLayout = this.Content as Grid;
+            var rootGrid = this.Content as Grid;
 
             // Counts down from the last child to index 1. Index 0 is never hidden.
-            for (int i = mainLayout.Children.Count; i > 1; i--)
+            for (int i = rootGrid.Children.Count; i > 1; i--)
             {
-                mainLayout.Children[i - 1].IsVisible = false;
+                rootGrid.Children[i - 1].IsVisible = false;
             }
         }
 
