@@ -1420,15 +1420,15 @@ namespace BrainO.Pages
 
         /// <summary>
         /// Fisher-Yates-style draw. It repeatedly moves a random remaining item into a new list
-        /// until the source is empty. The type parameter shares its name with the model class, but
-        /// it is generic, so it works for any element type. An empty input returns an empty list.
+        /// until the source is empty. It is generic, so it works for any element type. An empty
+        /// input returns an empty list.
         /// </summary>
-        public static List<ImagesGameQuestion> DesordenarLista<ImagesGameQuestion>(List<ImagesGameQuestion> input)
+        public static List<T> DesordenarLista<T>(List<T> input)
         {
             // This is the same list instance as input, not a copy. The caller's list is emptied
             // when the method returns.
-            List<ImagesGameQuestion> _tmpList = input;
-            List<ImagesGameQuestion> _randomList = new List<ImagesGameQuestion>();
+            List<T> _tmpList = input;
+            List<T> _randomList = new List<T>();
             Random r = new Random();
             int _RandomItem = 0;
             while (_tmpList.Count > 0)
