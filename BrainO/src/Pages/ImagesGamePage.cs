@@ -55,7 +55,7 @@ namespace BrainO.Pages
         /// The frame the player most recently tapped, or null when nothing is selected.
         /// ChooseOption_Clicked reads it, and each new question sets it back to null.
         /// </summary>
-        private BtnImgRender btn { get; set; }
+        private BtnImgRender SelectedFrame { get; set; }
        
         /// <summary>
         /// One recognizer is shared by all four answer images. The sender of its Tapped event tells
@@ -490,21 +490,21 @@ namespace BrainO.Pages
             {
                 await DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame");
             }
-            if (btn == null)
+            if (SelectedFrame == null)
             {
                 await AlertManager.ShowToasSelectOption(Localizator.Localize("ChooseOptionAsk"));
                 return;
             }
             // The frame's opacity works as the marker for "already answered wrong in this round".
             // It is set below and restored to 1 after a correct answer.
-            if (btn.Opacity == 0.3)
+            if (SelectedFrame.Opacity == 0.3)
             {
                 await AlertManager.ShowToasSelectOption(Localizator.Localize("ChooseOtherOptionAsk"));
                 return;
             }
 
             var current = Questions[CurrentQuestion];
-            string answerSelected = btn.Tag;
+            string answerSelected = SelectedFrame.Tag;
             if (answerSelected == chose)
             {
                 await AlertManager.ShowToasSelectOption(Localizator.Localize("ChooseOtherOptionAsk"));
@@ -545,27 +545,27 @@ namespace BrainO.Pages
                 // On a wrong confirm, the chosen frame goes back to unpressed. Then that frame and
                 // its picture are faded, and its sel flag is set. Frames are matched by Id because
                 // the same four instances are reused for every question.
-                btn.Source = "frame_whois";
+                SelectedFrame.Source = "frame_whois";
                 RoundPoints -= 5;
-                if (btn.Id == btnTest1.Id)
+                if (SelectedFrame.Id == btnTest1.Id)
                 {
                     Answer1.Opacity = 0.3;
                     sel1 = 1;
                     btnTest1.Opacity = 0.3;
                 }
-                else if (btn.Id == btnTest2.Id)
+                else if (SelectedFrame.Id == btnTest2.Id)
                 {
                     Answer2.Opacity = 0.3;
                     sel2 = 1;
                     btnTest2.Opacity = 0.3;
                 }
-                else if (btn.Id == btnTest3.Id)
+                else if (SelectedFrame.Id == btnTest3.Id)
                 {
                     Answer3.Opacity = 0.3;
                     sel3 = 1;
                     btnTest3.Opacity = 0.3;
                 }
-                else if (btn.Id == btnTest4.Id)
+                else if (SelectedFrame.Id == btnTest4.Id)
                 {
                     Answer4.Opacity = 0.3;
                     sel4 = 1;
@@ -587,7 +587,7 @@ namespace BrainO.Pages
             // reset here, so each question starts with nothing chosen or confirmed.
             RoundPoints = 20;
             chose = "";
-            btn = null;
+            SelectedFrame = null;
             btnTest1.Source = "frame_whois";
             btnTest2.Source = "frame_whois";
             btnTest3.Source = "frame_whois";
@@ -636,7 +636,7 @@ namespace BrainO.Pages
         }
 
         /// <summary>
-        /// Selects a frame by marking it pressed and all the others unpressed. btn is assigned
+        /// Selects a frame by marking it pressed and all the others unpressed. SelectedFrame is assigned
         /// before the opacity check, so a faded frame still becomes the selection, and
         /// ChooseOption_Clicked refuses it with a toast.
         /// </summary>
@@ -647,13 +647,13 @@ namespace BrainO.Pages
                 await DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame");
             }
 
-            btn = sender as BtnImgRender;
-            if (btn.Opacity == 0.3)
+            SelectedFrame = sender as BtnImgRender;
+            if (SelectedFrame.Opacity == 0.3)
             {
                 return;
             }
 
-            if (btn.Id == btnTest1.Id)
+            if (SelectedFrame.Id == btnTest1.Id)
             {
                 btnTest1.Source = "frame_whois_press";
                 btnTest2.Source = "frame_whois";
@@ -661,21 +661,21 @@ namespace BrainO.Pages
                 btnTest4.Source = "frame_whois";
 
             }
-            else if (btn.Id == btnTest2.Id)
+            else if (SelectedFrame.Id == btnTest2.Id)
             {
                 btnTest1.Source = "frame_whois";
                 btnTest2.Source = "frame_whois_press";
                 btnTest3.Source = "frame_whois";
                 btnTest4.Source = "frame_whois";
             }
-            else if (btn.Id == btnTest3.Id)
+            else if (SelectedFrame.Id == btnTest3.Id)
             {
                 btnTest1.Source = "frame_whois";
                 btnTest2.Source = "frame_whois";
                 btnTest3.Source = "frame_whois_press";
                 btnTest4.Source = "frame_whois";
             }
-            else if (btn.Id == btnTest4.Id)
+            else if (SelectedFrame.Id == btnTest4.Id)
             {
                 btnTest1.Source = "frame_whois";
                 btnTest2.Source = "frame_whois";
