@@ -818,8 +818,7 @@ namespace BrainO.Pages
             // A new Random is created on every call and seeded from the clock. Calls made in quick
             // succession can therefore return the same value, and the retry loops in
             // GetRandomValues absorb those repeats.
-            Random r = new Random();
-            return r.NextDouble() * (Greatest - Lower) + Lower;
+            return new Random().NextDouble() * (Greatest - Lower) + Lower;
         }
 
         #endregion Metodos
