@@ -55,7 +55,7 @@ namespace BrainO.Pages
         /// The frame the player most recently tapped, or null when nothing is selected.
         /// ChooseOption_Clicked reads it, and each new question sets it back to null.
         /// </summary>
-        private BtnImgRender btn { get; set; }
+        private BtnImgRender SelectedFrame { get; set; }
        
         /// <summary>
         /// One recognizer is shared by all four answer images. The sender of its Tapped event tells
@@ -128,7 +128,7 @@ namespace BrainO.Pages
         public ImagesGamePage()
         {
             Layout();
-            LoadDummynInfo();
+            LoadQuestionSet();
             LoadQuestionInfo();
         }
 
@@ -490,21 +490,21 @@ namespace BrainO.Pages
             {
                 await DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame");
             }
-            if (btn == null)
+            if (SelectedFrame == null)
             {
                 await AlertManager.ShowToasSelectOption(Localizator.Localize("ChooseOptionAsk"));
                 return;
             }
             // The frame's opacity works as the marker for "already answered wrong in this round".
             // It is set below and restored to 1 after a correct answer.
-            if (btn.Opacity == 0.3)
+            if (SelectedFrame.Opacity == 0.3)
             {
                 await AlertManager.ShowToasSelectOption(Localizator.Localize("ChooseOtherOptionAsk"));
                 return;
             }
 
             var current = Questions[CurrentQuestion];
-            string answerSelected = btn.Tag;
+            string answerSelected = SelectedFrame.Tag;
             if (answerSelected == chose)
             {
                 await AlertManager.ShowToasSelectOption(Localizator.Localize("ChooseOtherOptionAsk"));
@@ -545,27 +545,27 @@ namespace BrainO.Pages
                 // On a wrong confirm, the chosen frame goes back to unpressed. Then that frame and
                 // its picture are faded, and its sel flag is set. Frames are matched by Id because
                 // the same four instances are reused for every question.
-                btn.Source = "frame_whois";
+                SelectedFrame.Source = "frame_whois";
                 RoundPoints -= 5;
-                if (btn.Id == btnTest1.Id)
+                if (SelectedFrame.Id == btnTest1.Id)
                 {
                     Answer1.Opacity = 0.3;
                     sel1 = 1;
                     btnTest1.Opacity = 0.3;
                 }
-                else if (btn.Id == btnTest2.Id)
+                else if (SelectedFrame.Id == btnTest2.Id)
                 {
                     Answer2.Opacity = 0.3;
                     sel2 = 1;
                     btnTest2.Opacity = 0.3;
                 }
-                else if (btn.Id == btnTest3.Id)
+                else if (SelectedFrame.Id == btnTest3.Id)
                 {
                     Answer3.Opacity = 0.3;
                     sel3 = 1;
                     btnTest3.Opacity = 0.3;
                 }
-                else if (btn.Id == btnTest4.Id)
+                else if (SelectedFrame.Id == btnTest4.Id)
                 {
                     Answer4.Opacity = 0.3;
                     sel4 = 1;
@@ -587,7 +587,7 @@ namespace BrainO.Pages
             // reset here, so each question starts with nothing chosen or confirmed.
             RoundPoints = 20;
             chose = "";
-            btn = null;
+            SelectedFrame = null;
             btnTest1.Source = "frame_whois";
             btnTest2.Source = "frame_whois";
             btnTest3.Source = "frame_whois";
@@ -636,7 +636,7 @@ namespace BrainO.Pages
         }
 
         /// <summary>
-        /// Selects a frame by marking it pressed and all the others unpressed. btn is assigned
+        /// Selects a frame by marking it pressed and all the others unpressed. SelectedFrame is assigned
         /// before the opacity check, so a faded frame still becomes the selection, and
         /// ChooseOption_Clicked refuses it with a toast.
         /// </summary>
@@ -647,13 +647,13 @@ namespace BrainO.Pages
                 await DependencyService.Get<ISoundManager>().PlaySoundButtons("startgame");
             }
 
-            btn = sender as BtnImgRender;
-            if (btn.Opacity == 0.3)
+            SelectedFrame = sender as BtnImgRender;
+            if (SelectedFrame.Opacity == 0.3)
             {
                 return;
             }
 
-            if (btn.Id == btnTest1.Id)
+            if (SelectedFrame.Id == btnTest1.Id)
             {
                 btnTest1.Source = "frame_whois_press";
                 btnTest2.Source = "frame_whois";
@@ -661,21 +661,21 @@ namespace BrainO.Pages
                 btnTest4.Source = "frame_whois";
 
             }
-            else if (btn.Id == btnTest2.Id)
+            else if (SelectedFrame.Id == btnTest2.Id)
             {
                 btnTest1.Source = "frame_whois";
                 btnTest2.Source = "frame_whois_press";
                 btnTest3.Source = "frame_whois";
                 btnTest4.Source = "frame_whois";
             }
-            else if (btn.Id == btnTest3.Id)
+            else if (SelectedFrame.Id == btnTest3.Id)
             {
                 btnTest1.Source = "frame_whois";
                 btnTest2.Source = "frame_whois";
                 btnTest3.Source = "frame_whois_press";
                 btnTest4.Source = "frame_whois";
             }
-            else if (btn.Id == btnTest4.Id)
+            else if (SelectedFrame.Id == btnTest4.Id)
             {
                 btnTest1.Source = "frame_whois";
                 btnTest2.Source = "frame_whois";
@@ -740,10 +740,10 @@ namespace BrainO.Pages
             PointsProgress.Progress = 0;
             PointsProgress.Progress = Points * 1 / 100;
             CurrentQuestion = 0;
-            // Clear comes first because LoadDummynInfo appends to Questions instead of replacing
+            // Clear comes first because LoadQuestionSet appends to Questions instead of replacing
             // it.
             Questions.Clear();
-            LoadDummynInfo();
+            LoadQuestionSet();
             LoadQuestionInfo();
         }
 
@@ -773,7 +773,7 @@ namespace BrainO.Pages
         /// set, each question uses a different group of four pictures, and the correct picture's
         /// Name and the question Text come from the same localization key.
         /// </summary>
-        void LoadDummynInfo()
+        void LoadQuestionSet()
         {
 
             // The upper bound is exclusive, so this gives 1 to 4. The final else covers 4.
@@ -1420,15 +1420,15 @@ namespace BrainO.Pages
 
         /// <summary>
         /// Fisher-Yates-style draw. It repeatedly moves a random remaining item into a new list
-        /// until the source is empty. The type parameter shares its name with the model class, but
-        /// it is generic, so it works for any element type. An empty input returns an empty list.
+        /// until the source is empty. It is generic, so it works for any element type. An empty
+        /// input returns an empty list.
         /// </summary>
-        public static List<ImagesGameQuestion> DesordenarLista<ImagesGameQuestion>(List<ImagesGameQuestion> input)
+        public static List<T> DesordenarLista<T>(List<T> input)
         {
             // This is the same list instance as input, not a copy. The caller's list is emptied
             // when the method returns.
-            List<ImagesGameQuestion> _tmpList = input;
-            List<ImagesGameQuestion> _randomList = new List<ImagesGameQuestion>();
+            List<T> _tmpList = input;
+            List<T> _randomList = new List<T>();
             Random r = new Random();
             int _RandomItem = 0;
             while (_tmpList.Count > 0)
