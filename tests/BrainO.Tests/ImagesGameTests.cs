@@ -113,7 +113,7 @@ namespace BrainO.Tests
             int wrong = Wrong(page);
 
             Choose(wrong);
-            Assert.Equal(0.3, Private<BtnImgRender>(page, "btnTest" + (wrong + 1)).Opacity);
+            Assert.Equal(0.3, Private<BtnImgRender>(page, "AnswerFrame" + (wrong + 1)).Opacity);
             Assert.Equal(0.3, Private<LargeImage>(page, "Answer" + (wrong + 1)).Opacity);
             Assert.Equal("0 Pts.", Points());
             Choose(Right(page));

@@ -34,7 +34,7 @@ namespace BrainO.Pages
         /// <summary>
         /// Answer1..Answer4 show the pictures for Answers[0]..Answers[3] of the current question.
         /// That index pairing is set in LoadQuestionInfo and has to stay aligned with
-        /// btnTest1..btnTest4.
+        /// AnswerFrame1..AnswerFrame4.
         /// </summary>
         LargeImage Answer1 { get; set; } = new LargeImage();
         LargeImage Answer2 { get; set; } = new LargeImage();
@@ -46,10 +46,10 @@ namespace BrainO.Pages
         /// localized Name of the answer under it, and ChooseOption_Clicked looks the answer up by
         /// that Tag.
         /// </summary>
-        BtnImgRender btnTest1 { get; set; } = new BtnImgRender();
-        BtnImgRender btnTest2 { get; set; } = new BtnImgRender();
-        BtnImgRender btnTest3 { get; set; } = new BtnImgRender();
-        BtnImgRender btnTest4 { get; set; } = new BtnImgRender();
+        BtnImgRender AnswerFrame1 { get; set; } = new BtnImgRender();
+        BtnImgRender AnswerFrame2 { get; set; } = new BtnImgRender();
+        BtnImgRender AnswerFrame3 { get; set; } = new BtnImgRender();
+        BtnImgRender AnswerFrame4 { get; set; } = new BtnImgRender();
 
         /// <summary>
         /// The frame the player most recently tapped, or null when nothing is selected.
@@ -104,7 +104,7 @@ namespace BrainO.Pages
         /// <summary>
         /// sel1..sel4 are set to 1 when the matching frame was picked wrong in this round, and
         /// cleared when a new question loads. The only place they are read is the chain of early
-        /// returns at the end of btnTest_Clicked.
+        /// returns at the end of AnswerFrame_Clicked.
         /// </summary>
         private int sel1 = 0;
         private int sel2 = 0;
@@ -208,40 +208,40 @@ namespace BrainO.Pages
             QuestionGrid.Children.Add(QuestionLabel);
             
             //Grid respuestas
-            btnTest1.WidthRequest = 30 * (App.ScreenWidth / 100);
-            btnTest1.HeightRequest = 39 * (App.ScreenWidth / 100);
-            btnTest2.WidthRequest = 30 * (App.ScreenWidth / 100);
-            btnTest2.HeightRequest = 39 * (App.ScreenWidth / 100);
-            btnTest3.WidthRequest = 30 * (App.ScreenWidth / 100);
-            btnTest3.HeightRequest = 39 * (App.ScreenWidth / 100);
-            btnTest4.WidthRequest = 30 * (App.ScreenWidth / 100);
-            btnTest4.HeightRequest = 39 * (App.ScreenWidth / 100);
-            btnTest1.SourceDisabled = "frame_whois";
-            btnTest1.Source = "frame_whois";
-            btnTest1.SourcePress = "frame_whois_press";
-            btnTest1.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
-            btnTest1.VerticalOptions = LayoutOptions.EndAndExpand;
-            btnTest1.HorizontalOptions = LayoutOptions.CenterAndExpand;
+            AnswerFrame1.WidthRequest = 30 * (App.ScreenWidth / 100);
+            AnswerFrame1.HeightRequest = 39 * (App.ScreenWidth / 100);
+            AnswerFrame2.WidthRequest = 30 * (App.ScreenWidth / 100);
+            AnswerFrame2.HeightRequest = 39 * (App.ScreenWidth / 100);
+            AnswerFrame3.WidthRequest = 30 * (App.ScreenWidth / 100);
+            AnswerFrame3.HeightRequest = 39 * (App.ScreenWidth / 100);
+            AnswerFrame4.WidthRequest = 30 * (App.ScreenWidth / 100);
+            AnswerFrame4.HeightRequest = 39 * (App.ScreenWidth / 100);
+            AnswerFrame1.SourceDisabled = "frame_whois";
+            AnswerFrame1.Source = "frame_whois";
+            AnswerFrame1.SourcePress = "frame_whois_press";
+            AnswerFrame1.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
+            AnswerFrame1.VerticalOptions = LayoutOptions.EndAndExpand;
+            AnswerFrame1.HorizontalOptions = LayoutOptions.CenterAndExpand;
 
-            btnTest2.SourceDisabled = "frame_whois";
-            btnTest2.Source = "frame_whois";
-            btnTest2.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
-            btnTest2.VerticalOptions = LayoutOptions.EndAndExpand;
-            btnTest2.HorizontalOptions = LayoutOptions.CenterAndExpand;
-
-
-            btnTest3.SourceDisabled = "frame_whois";
-            btnTest3.Source = "frame_whois";
-            btnTest3.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
-            btnTest3.VerticalOptions = LayoutOptions.EndAndExpand;
-            btnTest3.HorizontalOptions = LayoutOptions.CenterAndExpand;
+            AnswerFrame2.SourceDisabled = "frame_whois";
+            AnswerFrame2.Source = "frame_whois";
+            AnswerFrame2.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
+            AnswerFrame2.VerticalOptions = LayoutOptions.EndAndExpand;
+            AnswerFrame2.HorizontalOptions = LayoutOptions.CenterAndExpand;
 
 
-            btnTest4.SourceDisabled = "frame_whois";
-            btnTest4.Source = "frame_whois";
-            btnTest4.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
-            btnTest4.VerticalOptions = LayoutOptions.EndAndExpand;
-            btnTest4.HorizontalOptions = LayoutOptions.CenterAndExpand;
+            AnswerFrame3.SourceDisabled = "frame_whois";
+            AnswerFrame3.Source = "frame_whois";
+            AnswerFrame3.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
+            AnswerFrame3.VerticalOptions = LayoutOptions.EndAndExpand;
+            AnswerFrame3.HorizontalOptions = LayoutOptions.CenterAndExpand;
+
+
+            AnswerFrame4.SourceDisabled = "frame_whois";
+            AnswerFrame4.Source = "frame_whois";
+            AnswerFrame4.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
+            AnswerFrame4.VerticalOptions = LayoutOptions.EndAndExpand;
+            AnswerFrame4.HorizontalOptions = LayoutOptions.CenterAndExpand;
 
 
             // This is the first await in Layout. The constructor continues from here, so
@@ -279,7 +279,7 @@ namespace BrainO.Pages
             , Constraint.Constant(3.5 * (App.ScreenHeight / 100))
             , null
             , null);
-            LayoutImg1.Children.Add(btnTest1
+            LayoutImg1.Children.Add(AnswerFrame1
                , Constraint.Constant(5 * (App.ScreenWidth / 100))
                , Constraint.Constant(2.5 * (App.ScreenHeight / 100))
                , Constraint.Constant(30 * (App.ScreenWidth / 100))
@@ -292,7 +292,7 @@ namespace BrainO.Pages
             , Constraint.Constant(3.5 * (App.ScreenHeight / 100))
             , null
             , null);
-            LayoutImg2.Children.Add(btnTest2
+            LayoutImg2.Children.Add(AnswerFrame2
                , Constraint.Constant(5 * (App.ScreenWidth / 100))
                , Constraint.Constant(2.5 * (App.ScreenHeight / 100))
                , Constraint.Constant(30 * (App.ScreenWidth / 100))
@@ -305,7 +305,7 @@ namespace BrainO.Pages
             , Constraint.Constant(3.5 * (App.ScreenHeight / 100))
             , null
             , null);
-            LayoutImg3.Children.Add(btnTest3
+            LayoutImg3.Children.Add(AnswerFrame3
                , Constraint.Constant(5 * (App.ScreenWidth / 100))
                , Constraint.Constant(2.5 * (App.ScreenHeight / 100))
                , Constraint.Constant(30 * (App.ScreenWidth / 100))
@@ -318,7 +318,7 @@ namespace BrainO.Pages
             , Constraint.Constant(3.5 * (App.ScreenHeight / 100))
             , null
             , null);
-            LayoutImg4.Children.Add(btnTest4
+            LayoutImg4.Children.Add(AnswerFrame4
                , Constraint.Constant(5 * (App.ScreenWidth / 100))
                , Constraint.Constant(2.5 * (App.ScreenHeight / 100))
                , Constraint.Constant(30 * (App.ScreenWidth / 100))
@@ -392,10 +392,10 @@ namespace BrainO.Pages
             Answer2.GestureRecognizers.Add(ImageClickdRecognizer);
             Answer3.GestureRecognizers.Add(ImageClickdRecognizer);
             Answer4.GestureRecognizers.Add(ImageClickdRecognizer);
-            btnTest1.Clicked += btnTest_Clicked;
-            btnTest2.Clicked += btnTest_Clicked;
-            btnTest3.Clicked += btnTest_Clicked;
-            btnTest4.Clicked += btnTest_Clicked;
+            AnswerFrame1.Clicked += AnswerFrame_Clicked;
+            AnswerFrame2.Clicked += AnswerFrame_Clicked;
+            AnswerFrame3.Clicked += AnswerFrame_Clicked;
+            AnswerFrame4.Clicked += AnswerFrame_Clicked;
             ChooseOption.Clicked += ChooseOption_Clicked;
         }
 
@@ -408,10 +408,10 @@ namespace BrainO.Pages
             Answer3.GestureRecognizers.Remove(ImageClickdRecognizer);
             Answer4.GestureRecognizers.Remove(ImageClickdRecognizer);
             StartGameButton.Clicked -= StartGameButton_Clicked;
-            btnTest1.Clicked -= btnTest_Clicked;
-            btnTest2.Clicked -= btnTest_Clicked;
-            btnTest3.Clicked -= btnTest_Clicked;
-            btnTest4.Clicked -= btnTest_Clicked;
+            AnswerFrame1.Clicked -= AnswerFrame_Clicked;
+            AnswerFrame2.Clicked -= AnswerFrame_Clicked;
+            AnswerFrame3.Clicked -= AnswerFrame_Clicked;
+            AnswerFrame4.Clicked -= AnswerFrame_Clicked;
             ChooseOption.Clicked -= ChooseOption_Clicked;
             // This clears the pictures while the page is hidden. Nothing in this class sets them
             // again until LoadQuestionInfo runs.
@@ -473,14 +473,14 @@ namespace BrainO.Pages
                     // 20 - 15 = 5.
                     RoundPoints -= 5;
                     (sender as Image).Opacity = 0.3;
-                    new[] { btnTest1, btnTest2, btnTest3, btnTest4 }[Array.IndexOf(new[] { Answer1, Answer2, Answer3, Answer4 }, sender)].Opacity = 0.3;
+                    new[] { AnswerFrame1, AnswerFrame2, AnswerFrame3, AnswerFrame4 }[Array.IndexOf(new[] { Answer1, Answer2, Answer3, Answer4 }, sender)].Opacity = 0.3;
                 }
                 Lock = false;
             }
         }
 
         /// <summary>
-        /// This is the confirm path for a frame selected in btnTest_Clicked. There are three
+        /// This is the confirm path for a frame selected in AnswerFrame_Clicked. There are three
         /// refusals, each with a toast: no selection, a selection already faded as wrong, and the
         /// same name as the last confirmation.
         /// </summary>
@@ -547,29 +547,29 @@ namespace BrainO.Pages
                 // the same four instances are reused for every question.
                 SelectedFrame.Source = "frame_whois";
                 RoundPoints -= 5;
-                if (SelectedFrame.Id == btnTest1.Id)
+                if (SelectedFrame.Id == AnswerFrame1.Id)
                 {
                     Answer1.Opacity = 0.3;
                     sel1 = 1;
-                    btnTest1.Opacity = 0.3;
+                    AnswerFrame1.Opacity = 0.3;
                 }
-                else if (SelectedFrame.Id == btnTest2.Id)
+                else if (SelectedFrame.Id == AnswerFrame2.Id)
                 {
                     Answer2.Opacity = 0.3;
                     sel2 = 1;
-                    btnTest2.Opacity = 0.3;
+                    AnswerFrame2.Opacity = 0.3;
                 }
-                else if (SelectedFrame.Id == btnTest3.Id)
+                else if (SelectedFrame.Id == AnswerFrame3.Id)
                 {
                     Answer3.Opacity = 0.3;
                     sel3 = 1;
-                    btnTest3.Opacity = 0.3;
+                    AnswerFrame3.Opacity = 0.3;
                 }
-                else if (SelectedFrame.Id == btnTest4.Id)
+                else if (SelectedFrame.Id == AnswerFrame4.Id)
                 {
                     Answer4.Opacity = 0.3;
                     sel4 = 1;
-                    btnTest4.Opacity = 0.3;
+                    AnswerFrame4.Opacity = 0.3;
                 }
             }
             // This path never sets Lock. Only ImageClickdRecognizer_Tapped does.
@@ -588,14 +588,14 @@ namespace BrainO.Pages
             RoundPoints = 20;
             chose = "";
             SelectedFrame = null;
-            btnTest1.Source = "frame_whois";
-            btnTest2.Source = "frame_whois";
-            btnTest3.Source = "frame_whois";
-            btnTest4.Source = "frame_whois";
-            btnTest1.Opacity = 1;
-            btnTest2.Opacity = 1;
-            btnTest3.Opacity = 1;
-            btnTest4.Opacity = 1;
+            AnswerFrame1.Source = "frame_whois";
+            AnswerFrame2.Source = "frame_whois";
+            AnswerFrame3.Source = "frame_whois";
+            AnswerFrame4.Source = "frame_whois";
+            AnswerFrame1.Opacity = 1;
+            AnswerFrame2.Opacity = 1;
+            AnswerFrame3.Opacity = 1;
+            AnswerFrame4.Opacity = 1;
 
             sel1 = 0;
             sel2 = 0;
@@ -621,17 +621,17 @@ namespace BrainO.Pages
             QuestionLabel.HorizontalTextAlignment = TextAlignment.Center;
             QuestionLabel.VerticalTextAlignment = TextAlignment.Center;
 
-            // Answers[i] feeds both Answer(i+1)'s picture and btnTest(i+1)'s Tag. Both the tap
+            // Answers[i] feeds both Answer(i+1)'s picture and AnswerFrame(i+1)'s Tag. Both the tap
             // lookup by file and the confirm lookup by name depend on this pairing.
             Answer1.ImageSource = current.Answers[0].ImageUrl;
             Answer2.ImageSource = current.Answers[1].ImageUrl;
             Answer3.ImageSource = current.Answers[2].ImageUrl;
             Answer4.ImageSource = current.Answers[3].ImageUrl;
 
-            btnTest1.Tag = current.Answers[0].Name;
-            btnTest2.Tag = current.Answers[1].Name;
-            btnTest3.Tag = current.Answers[2].Name;
-            btnTest4.Tag = current.Answers[3].Name;
+            AnswerFrame1.Tag = current.Answers[0].Name;
+            AnswerFrame2.Tag = current.Answers[1].Name;
+            AnswerFrame3.Tag = current.Answers[2].Name;
+            AnswerFrame4.Tag = current.Answers[3].Name;
             
         }
 
@@ -640,7 +640,7 @@ namespace BrainO.Pages
         /// before the opacity check, so a faded frame still becomes the selection, and
         /// ChooseOption_Clicked refuses it with a toast.
         /// </summary>
-        private async void btnTest_Clicked(object sender, EventArgs e)
+        private async void AnswerFrame_Clicked(object sender, EventArgs e)
         {
             if (App.SoundButtons)
             {
@@ -653,34 +653,34 @@ namespace BrainO.Pages
                 return;
             }
 
-            if (SelectedFrame.Id == btnTest1.Id)
+            if (SelectedFrame.Id == AnswerFrame1.Id)
             {
-                btnTest1.Source = "frame_whois_press";
-                btnTest2.Source = "frame_whois";
-                btnTest3.Source = "frame_whois";
-                btnTest4.Source = "frame_whois";
+                AnswerFrame1.Source = "frame_whois_press";
+                AnswerFrame2.Source = "frame_whois";
+                AnswerFrame3.Source = "frame_whois";
+                AnswerFrame4.Source = "frame_whois";
 
             }
-            else if (SelectedFrame.Id == btnTest2.Id)
+            else if (SelectedFrame.Id == AnswerFrame2.Id)
             {
-                btnTest1.Source = "frame_whois";
-                btnTest2.Source = "frame_whois_press";
-                btnTest3.Source = "frame_whois";
-                btnTest4.Source = "frame_whois";
+                AnswerFrame1.Source = "frame_whois";
+                AnswerFrame2.Source = "frame_whois_press";
+                AnswerFrame3.Source = "frame_whois";
+                AnswerFrame4.Source = "frame_whois";
             }
-            else if (SelectedFrame.Id == btnTest3.Id)
+            else if (SelectedFrame.Id == AnswerFrame3.Id)
             {
-                btnTest1.Source = "frame_whois";
-                btnTest2.Source = "frame_whois";
-                btnTest3.Source = "frame_whois_press";
-                btnTest4.Source = "frame_whois";
+                AnswerFrame1.Source = "frame_whois";
+                AnswerFrame2.Source = "frame_whois";
+                AnswerFrame3.Source = "frame_whois_press";
+                AnswerFrame4.Source = "frame_whois";
             }
-            else if (SelectedFrame.Id == btnTest4.Id)
+            else if (SelectedFrame.Id == AnswerFrame4.Id)
             {
-                btnTest1.Source = "frame_whois";
-                btnTest2.Source = "frame_whois";
-                btnTest3.Source = "frame_whois";
-                btnTest4.Source = "frame_whois_press";
+                AnswerFrame1.Source = "frame_whois";
+                AnswerFrame2.Source = "frame_whois";
+                AnswerFrame3.Source = "frame_whois";
+                AnswerFrame4.Source = "frame_whois_press";
             }
 
             // These returns only decide whether GC.Collect runs. Collection is skipped while any
