@@ -61,7 +61,7 @@ namespace BrainO.Pages
         /// One recognizer is shared by all four answer images. The sender of its Tapped event tells
         /// which picture was hit.
         /// </summary>
-        TapGestureRecognizer ImageClickdRecognizer = new TapGestureRecognizer();
+        TapGestureRecognizer ImageClickedRecognizer = new TapGestureRecognizer();
 
         private Label GameTitleLabel { get; set; } = new Label();
         private BtnImgRender StartGameButton { get; set; } = new BtnImgRender();
@@ -77,8 +77,8 @@ namespace BrainO.Pages
         private RelativeLayout LayoutImg3 { get; set; } = new RelativeLayout();
         private RelativeLayout LayoutImg4 { get; set; } = new RelativeLayout();
 
-        private StackLayout stackLayout2 { get; set; } = new StackLayout();
-        private StackLayout stackLayout1 { get; set; } = new StackLayout();
+        private StackLayout AnswersRow2 { get; set; } = new StackLayout();
+        private StackLayout AnswersRow1 { get; set; } = new StackLayout();
 
         /// <summary>
         /// Points still on offer for the current question. Each wrong pick takes 5 off, and
@@ -96,7 +96,7 @@ namespace BrainO.Pages
         private List<ImagesGameQuestion> Questions { get; set; } = new List<ImagesGameQuestion>();
 
         /// <summary>
-        /// Set while ImageClickdRecognizer_Tapped is awaiting the ad or the score dispatch, so that
+        /// Set while ImageClickedRecognizer_Tapped is awaiting the ad or the score dispatch, so that
         /// further taps on pictures are ignored until it finishes.
         /// </summary>
         private bool Lock;
@@ -143,7 +143,7 @@ namespace BrainO.Pages
             Title = Localizator.Localize("WhoIsGame");
             #region Initialize Controls
             //Object imagenes
-            ImageClickdRecognizer.NumberOfTapsRequired = 1;
+            ImageClickedRecognizer.NumberOfTapsRequired = 1;
             Answer1.Aspect = Aspect.AspectFit;
             Answer2.Aspect = Aspect.AspectFit;
             Answer3.Aspect = Aspect.AspectFit;
@@ -328,22 +328,22 @@ namespace BrainO.Pages
             // of 30% plus 20% of padding come to about 80% of the width, which matches the confirm
             // button.
             double Altproppadding = 10 * (App.ScreenWidth / 100);
-            stackLayout1.Padding = new Thickness(Altproppadding, 0, Altproppadding, 0);
-            stackLayout1.Orientation = StackOrientation.Horizontal;
-            stackLayout1.Children.Add(LayoutImg1);
-            stackLayout1.Children.Add(LayoutImg2);
+            AnswersRow1.Padding = new Thickness(Altproppadding, 0, Altproppadding, 0);
+            AnswersRow1.Orientation = StackOrientation.Horizontal;
+            AnswersRow1.Children.Add(LayoutImg1);
+            AnswersRow1.Children.Add(LayoutImg2);
            
 
-            stackLayout2.Padding = new Thickness(Altproppadding, 0, Altproppadding, 0);
-            stackLayout2.Orientation = StackOrientation.Horizontal;
-            stackLayout2.Children.Add(LayoutImg3);
-            stackLayout2.Children.Add(LayoutImg4);
+            AnswersRow2.Padding = new Thickness(Altproppadding, 0, Altproppadding, 0);
+            AnswersRow2.Orientation = StackOrientation.Horizontal;
+            AnswersRow2.Children.Add(LayoutImg3);
+            AnswersRow2.Children.Add(LayoutImg4);
             
 
 
 
-            MainLayout.Children.Add(stackLayout1);
-            MainLayout.Children.Add(stackLayout2);
+            MainLayout.Children.Add(AnswersRow1);
+            MainLayout.Children.Add(AnswersRow2);
             MainLayout.Children.Add(ChooseOption);
 
             MainLayout.Spacing = 1;
@@ -387,11 +387,11 @@ namespace BrainO.Pages
             // is visible, with the back button turned off by the line above.
             NavigationPage.SetHasNavigationBar(this, false);
             NavigationPage.SetHasNavigationBar(this, true);
-            ImageClickdRecognizer.Tapped += ImageClickdRecognizer_Tapped;
-            Answer1.GestureRecognizers.Add(ImageClickdRecognizer);
-            Answer2.GestureRecognizers.Add(ImageClickdRecognizer);
-            Answer3.GestureRecognizers.Add(ImageClickdRecognizer);
-            Answer4.GestureRecognizers.Add(ImageClickdRecognizer);
+            ImageClickedRecognizer.Tapped += ImageClickedRecognizer_Tapped;
+            Answer1.GestureRecognizers.Add(ImageClickedRecognizer);
+            Answer2.GestureRecognizers.Add(ImageClickedRecognizer);
+            Answer3.GestureRecognizers.Add(ImageClickedRecognizer);
+            Answer4.GestureRecognizers.Add(ImageClickedRecognizer);
             AnswerFrame1.Clicked += AnswerFrame_Clicked;
             AnswerFrame2.Clicked += AnswerFrame_Clicked;
             AnswerFrame3.Clicked += AnswerFrame_Clicked;
@@ -402,11 +402,11 @@ namespace BrainO.Pages
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            ImageClickdRecognizer.Tapped -= ImageClickdRecognizer_Tapped;
-            Answer1.GestureRecognizers.Remove(ImageClickdRecognizer);
-            Answer2.GestureRecognizers.Remove(ImageClickdRecognizer);
-            Answer3.GestureRecognizers.Remove(ImageClickdRecognizer);
-            Answer4.GestureRecognizers.Remove(ImageClickdRecognizer);
+            ImageClickedRecognizer.Tapped -= ImageClickedRecognizer_Tapped;
+            Answer1.GestureRecognizers.Remove(ImageClickedRecognizer);
+            Answer2.GestureRecognizers.Remove(ImageClickedRecognizer);
+            Answer3.GestureRecognizers.Remove(ImageClickedRecognizer);
+            Answer4.GestureRecognizers.Remove(ImageClickedRecognizer);
             StartGameButton.Clicked -= StartGameButton_Clicked;
             AnswerFrame1.Clicked -= AnswerFrame_Clicked;
             AnswerFrame2.Clicked -= AnswerFrame_Clicked;
@@ -426,7 +426,7 @@ namespace BrainO.Pages
         /// tap while Lock is set. The exact comparison works because opacity is only ever set to
         /// the same literal 0.3 or to 1.
         /// </summary>
-        async void ImageClickdRecognizer_Tapped(object sender, EventArgs e)
+        async void ImageClickedRecognizer_Tapped(object sender, EventArgs e)
         {
             if (!Lock == true && (sender as Image)?.Opacity != 0.3)
             {
@@ -572,7 +572,7 @@ namespace BrainO.Pages
                     AnswerFrame4.Opacity = 0.3;
                 }
             }
-            // This path never sets Lock. Only ImageClickdRecognizer_Tapped does.
+            // This path never sets Lock. Only ImageClickedRecognizer_Tapped does.
             Lock = false;
         }
         #endregion
