@@ -18,7 +18,7 @@ namespace BrainO
         /// <summary>
         /// The toast of a game's choose button.
         /// </summary>
-        public static Task ShowToasSelectOption(string message)
+        public static Task ShowToastSelectOption(string message)
         {
             return ShowToastCustom(message);
         }

@@ -492,14 +492,14 @@ namespace BrainO.Pages
             }
             if (SelectedFrame == null)
             {
-                await AlertManager.ShowToasSelectOption(Localizator.Localize("ChooseOptionAsk"));
+                await AlertManager.ShowToastSelectOption(Localizator.Localize("ChooseOptionAsk"));
                 return;
             }
             // The frame's opacity works as the marker for "already answered wrong in this round".
             // It is set below and restored to 1 after a correct answer.
             if (SelectedFrame.Opacity == 0.3)
             {
-                await AlertManager.ShowToasSelectOption(Localizator.Localize("ChooseOtherOptionAsk"));
+                await AlertManager.ShowToastSelectOption(Localizator.Localize("ChooseOtherOptionAsk"));
                 return;
             }
 
@@ -507,7 +507,7 @@ namespace BrainO.Pages
             string answerSelected = SelectedFrame.Tag;
             if (answerSelected == chose)
             {
-                await AlertManager.ShowToasSelectOption(Localizator.Localize("ChooseOtherOptionAsk"));
+                await AlertManager.ShowToastSelectOption(Localizator.Localize("ChooseOtherOptionAsk"));
                 return;
             }
 

@@ -387,7 +387,7 @@ namespace BrainO.Pages
 
             if (this.SelectedAnswer == null)
             {
-                await AlertManager.ShowToasSelectOption(Localizator.Localize("MathChooseOptionAsk"));
+                await AlertManager.ShowToastSelectOption(Localizator.Localize("MathChooseOptionAsk"));
                 return;
             }
 
@@ -395,13 +395,13 @@ namespace BrainO.Pages
             // else branch below). Choosing it again only shows a toast.
             if (this.SelectedAnswer.Opacity == 0.3)
             {
-                await AlertManager.ShowToasSelectOption(Localizator.Localize("MathChooseOptionAnother"));
+                await AlertManager.ShowToastSelectOption(Localizator.Localize("MathChooseOptionAnother"));
                 return;
             }
 
             if (!this.SelectedAnswer.IsEnabled || string.IsNullOrWhiteSpace(this.SelectedAnswer.Text))
             {
-                await AlertManager.ShowToasSelectOption(Localizator.Localize("MathChooseOptionAsk"));
+                await AlertManager.ShowToastSelectOption(Localizator.Localize("MathChooseOptionAsk"));
                 return;
             }
 
