@@ -794,7 +794,6 @@ namespace BrainO.Pages
             Answer3.Tag = "0";
             Answer4.Tag = "0";
 
-            Answer2.Opacity = 1;
             Answer1.Opacity = 1;
             Answer2.Opacity = 1;
             Answer3.Opacity = 1;
