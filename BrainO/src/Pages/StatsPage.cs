@@ -483,12 +483,12 @@ namespace BrainO.Pages
             btnScoreHistory.FontFamily = Device.OnPlatform<string>("Arial Rounded MT Bold", "Arial Rounded MT Bold", null);
 
 
-            RelativeLayout stackButtoms = new RelativeLayout();
+            RelativeLayout buttonsLayout = new RelativeLayout();
             // Each button is 40% of screen width, placed at 10% and 50%, which leaves a 10% margin
             // on each side. A width of 400 gives x = 40 and 200 and a width of 160 each.
-            stackButtoms.Children.Add(btnScores, xConstraint: Constraint.Constant(10 * App.ScreenWidth / 100), yConstraint: Constraint.Constant(1 * App.ScreenHeight / 100), widthConstraint: Constraint.Constant(40 * App.ScreenWidth / 100), heightConstraint: Constraint.Constant(7 * App.ScreenHeight / 100));
-            stackButtoms.Children.Add(btnScoreHistory, xConstraint: Constraint.Constant(50 * App.ScreenWidth / 100), yConstraint: Constraint.Constant(1 * App.ScreenHeight / 100), widthConstraint: Constraint.Constant(40 * App.ScreenWidth / 100), heightConstraint: Constraint.Constant(7 * App.ScreenHeight / 100));
-            stackButtoms.BackgroundColor = Color.FromHex("#0277BD");
+            buttonsLayout.Children.Add(btnScores, xConstraint: Constraint.Constant(10 * App.ScreenWidth / 100), yConstraint: Constraint.Constant(1 * App.ScreenHeight / 100), widthConstraint: Constraint.Constant(40 * App.ScreenWidth / 100), heightConstraint: Constraint.Constant(7 * App.ScreenHeight / 100));
+            buttonsLayout.Children.Add(btnScoreHistory, xConstraint: Constraint.Constant(50 * App.ScreenWidth / 100), yConstraint: Constraint.Constant(1 * App.ScreenHeight / 100), widthConstraint: Constraint.Constant(40 * App.ScreenWidth / 100), heightConstraint: Constraint.Constant(7 * App.ScreenHeight / 100));
+            buttonsLayout.BackgroundColor = Color.FromHex("#0277BD");
             #endregion
 
             var pageComposition = new RelativeLayout();
@@ -637,9 +637,9 @@ namespace BrainO.Pages
                 //
                 // Final page layout
                 //
-                pageComposition.Children.Add(stackButtoms,
+                pageComposition.Children.Add(buttonsLayout,
                     xConstraint: Constraint.RelativeToParent(parent => parent.Width - parent.Width),
-                    yConstraint: Constraint.RelativeToParent(parent => (parent.Height - (stackButtoms.Height * 0.9))),
+                    yConstraint: Constraint.RelativeToParent(parent => (parent.Height - (buttonsLayout.Height * 0.9))),
                     widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
                     heightConstraint: Constraint.RelativeToParent(parent => ((10 * (parent.Height)) / 100)));
 
@@ -670,7 +670,7 @@ namespace BrainO.Pages
                 //
                 // Final page layout
                 //
-                pageComposition.Children.Add(stackButtoms,
+                pageComposition.Children.Add(buttonsLayout,
                     xConstraint: Constraint.RelativeToParent(parent => parent.Width - parent.Width),
                     yConstraint: Constraint.RelativeToView(ListViewStats, (parent, view) => view.Y + view.Height),
                     widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
