@@ -69,7 +69,7 @@ public class ConfigurationsPage : ContentPage
 				this.lblTitleMusicOptions = null;
 
 				this.stackLayoutProfile = null;
-				this.stackLayoutNotificacionts = null;
+				this.stackLayoutNotifications = null;
 				this.stackLayoutMusicOptions = null;
             }
         }
@@ -126,7 +126,7 @@ public class ConfigurationsPage : ContentPage
 	/// IOS / Android - StackLayouts
 	/// </summary>
 	StackLayout stackLayoutProfile { get; set; } = new StackLayout();
-	StackLayout stackLayoutNotificacionts { get; set; } = new StackLayout();
+	StackLayout stackLayoutNotifications { get; set; } = new StackLayout();
 	StackLayout stackLayoutMusicOptions { get; set; } = new StackLayout();
 	StackLayout stackLayoutAcknowledgement { get; set; } = new StackLayout();
 
