@@ -42,7 +42,7 @@ namespace BrainO.Pages
             // uses it as is and StartButton uses it plus 5.
             int fontsize = await DependencyService.Get<IHelperPlataform>(DependencyFetchTarget.GlobalInstance).GetFontSize("ColorsGamePage");
 
-            var ScoreAndIconLayout = new StackLayout()
+            var LevelAndIconLayout = new StackLayout()
             {
                 Orientation = StackOrientation.Horizontal,
                 Padding = new Thickness(20, 5, 20, 5),
@@ -364,8 +364,8 @@ namespace BrainO.Pages
             );
 
 
-            ScoreAndIconLayout.Children.Add(BrainoIcon);
-            ScoreAndIconLayout.Children.Add(LevelLabel);
+            LevelAndIconLayout.Children.Add(BrainoIcon);
+            LevelAndIconLayout.Children.Add(LevelLabel);
 
             SequenceLabel.HeightRequest = (8 * App.ScreenHeight) / 100;
             SequenceLabel.WidthRequest = (52 * App.ScreenWidth) / 100;
@@ -468,7 +468,7 @@ namespace BrainO.Pages
 
             main = new RelativeLayout();
             main.BackgroundColor = Color.FromHex("ECF0F2");
-            main.Children.Add(ScoreAndIconLayout,
+            main.Children.Add(LevelAndIconLayout,
                 Constraint.RelativeToParent((parent) =>
                 {
                     return parent.X;
@@ -490,9 +490,9 @@ namespace BrainO.Pages
                 }),
                 Constraint.RelativeToParent((parent) =>
                 {
-                    // CanvasStack's Y reads ScoreAndIconLayout.Height, so it is right only once
+                    // CanvasStack's Y reads LevelAndIconLayout.Height, so it is right only once
                     // the header has been measured; 1% of the parent height is added as a gap.
-                    return ScoreAndIconLayout.Height + (0.01 * parent.Height);
+                    return LevelAndIconLayout.Height + (0.01 * parent.Height);
                 })
             );
 
@@ -598,7 +598,7 @@ namespace BrainO.Pages
             // binding.
             ViewModel.RemoveImagesFromCollectionEvent += OnRemoveImageFromCollection;
             ViewModel.LoadLevelEvent += OnLevelLoad;
-            ViewModel.ChangeImageonCollectionEvent += OnChangeImageFromCollection;
+            ViewModel.ChangeImageOnCollectionEvent += OnChangeImageFromCollection;
             // OnAppearing uses the colour buttons created by Layout; if the page appears before
             // its first SizeChanged, the controls are built here first.
             if (ColorRedButton == null)
@@ -634,7 +634,7 @@ namespace BrainO.Pages
 
             ViewModel.RemoveImagesFromCollectionEvent -= OnRemoveImageFromCollection;
             ViewModel.LoadLevelEvent -= OnLevelLoad;
-            ViewModel.ChangeImageonCollectionEvent -= OnChangeImageFromCollection;
+            ViewModel.ChangeImageOnCollectionEvent -= OnChangeImageFromCollection;
             ColorRedButton.Clicked -= ColorRedButton_Clicked;
             ColorYellowButton.Clicked -= ColorYellowButton_Clicked;
             ColorBlueButton.Clicked -= ColorBlueButton_Clicked;

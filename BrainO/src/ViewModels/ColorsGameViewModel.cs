@@ -28,7 +28,7 @@ namespace BrainO.ViewModels
 
 		public event EventHandler RemoveImagesFromCollectionEvent;
 		public event EventHandler<LargeImageValidationEventArgs> LoadLevelEvent;
-		public event EventHandler<LargeImageValidationEventArgs> ChangeImageonCollectionEvent;
+		public event EventHandler<LargeImageValidationEventArgs> ChangeImageOnCollectionEvent;
 
         private Page Page { get; set; }
         /// <summary>
@@ -452,7 +452,7 @@ namespace BrainO.ViewModels
 				{
 					if (colorChosen == Sequence[Counter])
 					{
-						ChangeImageonCollectionEvent.Invoke(this,new LargeImageValidationEventArgs{ type = LargeImageValidationType.Approval, position = Counter });
+						ChangeImageOnCollectionEvent.Invoke(this,new LargeImageValidationEventArgs{ type = LargeImageValidationType.Approval, position = Counter });
 						LevelDisplayText = Localizator.Localize("ColorsVieModelLevelLbl")+" " + Level + " " + Localizator.Localize("ColorsViewModelCorrectTag");
 						Counter++;
 
@@ -498,7 +498,7 @@ namespace BrainO.ViewModels
 					else
 					{
 						LevelDisplayText = Localizator.Localize("ColorsVieModelLevelLbl")+" " + Level + " " + Localizator.Localize("ColorsViewModelIncorrectTag");
-						ChangeImageonCollectionEvent.Invoke(this, new LargeImageValidationEventArgs{type = LargeImageValidationType.Incorrect, position = Counter});
+						ChangeImageOnCollectionEvent.Invoke(this, new LargeImageValidationEventArgs{type = LargeImageValidationType.Incorrect, position = Counter});
 						// A wrong tap disables input at once, and the 500 ms delay keeps the
 						// incorrect mark visible before the images are removed and the score
 						// shown.
