@@ -437,7 +437,6 @@ namespace BrainO.Pages
             horizontalStackLabelContent.Children.Add(DateLabel);
             horizontalStackLabelContent.Children.Add(Calendar);
 
-            var barContent = horizontalStackLabelContent;
             #endregion
 
             //
@@ -620,7 +619,7 @@ namespace BrainO.Pages
                   heightConstraint: Constraint.RelativeToParent(parent => ((9 * (parent.Height)) / 100)));
 
                 // This is a bar that shows a title and datepicker, inside the view
-                pageComposition.Children.Add(barContent,
+                pageComposition.Children.Add(horizontalStackLabelContent,
                     xConstraint: Constraint.RelativeToParent(parent => parent.Width - parent.Width),
                     yConstraint: Constraint.RelativeToView(stackMemoryLeaderboard, (parent, view) => view.Y + view.Height + ((1 * (App.ScreenHeight)) / 100)),
                     widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
@@ -629,7 +628,7 @@ namespace BrainO.Pages
                 // This is the stats items, with the model
                 pageComposition.Children.Add(stackListStats,
                     xConstraint: Constraint.RelativeToParent(parent => parent.Width - parent.Width),
-                    yConstraint: Constraint.RelativeToView(barContent, (parent, view) => view.Y + view.Height + ((1 * (App.ScreenHeight)) / 100)),
+                    yConstraint: Constraint.RelativeToView(horizontalStackLabelContent, (parent, view) => view.Y + view.Height + ((1 * (App.ScreenHeight)) / 100)),
                     widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
                     heightConstraint: Constraint.RelativeToParent(parent => ((31.3) * (parent.Height)) / 100));
 
@@ -654,7 +653,7 @@ namespace BrainO.Pages
                 #region NO GAME SCENTER BOTTOM LAYOUT
 
                 // This is a bar that shows a title and datepicker, inside the view
-                pageComposition.Children.Add(barContent,
+                pageComposition.Children.Add(horizontalStackLabelContent,
                     xConstraint: Constraint.RelativeToParent(parent => parent.Width - parent.Width),
                     yConstraint: Constraint.RelativeToView(lblLastUpdated, (parent, view) => view.Y + view.Height + ((2 * (App.ScreenHeight)) / 100)),
                     widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
@@ -663,7 +662,7 @@ namespace BrainO.Pages
                 // This is the stats items, with the model
                 pageComposition.Children.Add(ListViewStats,
                     xConstraint: Constraint.RelativeToParent(parent => parent.Width - parent.Width),
-                    yConstraint: Constraint.RelativeToView(barContent, (parent, view) => view.Y + view.Height + ((2 * (App.ScreenHeight)) / 100)),
+                    yConstraint: Constraint.RelativeToView(horizontalStackLabelContent, (parent, view) => view.Y + view.Height + ((2 * (App.ScreenHeight)) / 100)),
                     widthConstraint: Constraint.RelativeToParent(parent => parent.Width),
                     heightConstraint: Constraint.RelativeToParent(parent => ((70.7) * (parent.Height)) / 100));
 
