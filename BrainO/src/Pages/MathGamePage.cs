@@ -715,9 +715,9 @@ namespace BrainO.Pages
                     break;
                 case "/":
                     // Division is rebuilt so the quotient is always a whole number. The divisor is
-                    // the first pick and the dividend is that pick times quotient. For example, a first
-                    // pick of 7 and quotient = 6 give 42 / 7 = 6. quotient can be 0, which gives a dividend
-                    // and a result of 0.
+                    // the first pick and the dividend is that pick times quotient. For example, a
+                    // first pick of 7 and quotient = 6 give 42 / 7 = 6. quotient can be 0, which
+                    // gives a dividend and a result of 0.
                     int quotient = rnd1.Next(0, 100);
                     var temp = this.FirstNumber;
                     this.FirstNumber = temp * quotient;
