@@ -636,8 +636,8 @@ namespace BrainO.Pages
         }
 
         /// <summary>
-        /// Selects a frame by marking it pressed and all the others unpressed. SelectedFrame is assigned
-        /// before the opacity check, so a faded frame still becomes the selection, and
+        /// Selects a frame by marking it pressed and all the others unpressed. SelectedFrame is
+        /// assigned before the opacity check, so a faded frame still becomes the selection, and
         /// ChooseOption_Clicked refuses it with a toast.
         /// </summary>
         private async void AnswerFrame_Clicked(object sender, EventArgs e)
